@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class BuildableRoof : MonoBehaviour
+{
+	/// <summary>
+	/// Hides the roof's collider and every child renderer while the player is underneath.
+	/// </summary>
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.tag == "Player")
+		{
+			GetComponent<Collider>().enabled = false;
+			
+			foreach (var mesh in GetComponentsInChildren<Renderer>())
+			{
+				mesh.enabled = false;
+			}
+		}
+	}
+	
+	void OnTriggerExit(Collider other)
+	{
+		if (other.tag == "Player")
+		{
+			GetComponent<Collider>().enabled = false;
+			
+			foreach (var mesh in GetComponentsInChildren<Renderer>())
+			{
+				mesh.enabled = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class MpShopDropHandler : MonoBehaviour, IHasChanged
+{
+
+    public PlayerInventory  _playerInventory;
+
+    public void HasChanged(GameObject go)
+    {
+        if (go.name.ToLower().Contains("player"))
+        {
+            _playerInventory.removeObjectFromInventory(go);
+            char delimiter = '&';
+            string[] namePop = go.name.Split(delimiter);
+            go.name = namePop[0] + "&MP_SHOP";
+        }
+    }
+}

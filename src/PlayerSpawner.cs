@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Creates the player named "PlayerMax", which other scripts find by that name, at the
+/// PlayerSpawnLoc object.
+/// </summary>
+public class PlayerSpawner : MonoBehaviour {
+
+	public GameObject _player;
+	
+	// Use this for initialization
+	void Awake () {
+		GameObject tmpObject = GameObject.Find("PlayerSpawnLoc");
+		// Instantiated at the spawner, then moved; a scene without PlayerSpawnLoc fails here.
+		GameObject tmpPlayer = Instantiate(_player,transform.position,Quaternion.identity);
+		tmpPlayer.name = "PlayerMax";
+		tmpPlayer.transform.position = tmpObject.transform.position;
+	}
+    
+}
