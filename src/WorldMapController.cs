@@ -252,6 +252,9 @@ public class WorldMapController : MonoBehaviour
 
     public void selectLang(string lang)
     {
+        Game.current.language = lang;
+        Game.current.isLanguageSet = true;
+        SaveLoad.Save();
         TranslationManager.instance.LoadLocalizedText(lang);
     }
 

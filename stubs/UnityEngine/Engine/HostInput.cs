@@ -1,0 +1,95 @@
+// Stands in for the engine's input module (Unity's StandaloneInputModule): the host delivers the
+// player's clicks, drags and typing to the UI event system.
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static partial class Host
+    {
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            Vector3 p = go.transform.position;
+            return new Vector2(p.x, p.y);
+        }
+
+        static PointerEventData Press(GameObject go)
+        {
+            RaycastResult hit = new RaycastResult { gameObject = go };
+            PointerEventData data = new PointerEventData(EventSystem.current)
+            {
+                position = ScreenPoint(go), pressPosition = ScreenPoint(go), pointerCurrentRaycast = hit,
+                pointerPressRaycast = hit, eligibleForClick = true, clickCount = 1, rawPointerPress = go
+            };
+            // The press goes to the nearest down handler, else to the object that would take the click.
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
+                ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            return data;
+        }
+
+        // A tap on go: pointer down and up, then a click to the nearest IPointerClickHandler up go's
+        // hierarchy when that is the object pressed. Nothing happens on an inactive object.
+        // Returns whether a click handler took it.
+        public static bool Click(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) return false;
+            PointerEventData data = Press(go);
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            return clickHandler != null && data.pointerPress == clickHandler
+                && ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        // Drags item onto target in Unity's order: the drag handler up item's hierarchy gets
+        // OnBeginDrag and OnDrag; on release OnDrop goes to the nearest IDropHandler up target's
+        // hierarchy, then the dragged object gets OnEndDrag. Returns whether a drop handler took it.
+        public static bool DragAndDrop(GameObject item, GameObject target)
+        {
+            if (item == null || !item.activeInHierarchy) return false;
+            PointerEventData data = Press(item);
+            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(item);
+            if (data.pointerDrag == null)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                return false;
+            }
+            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
+
+            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
+            data.dragging = true;
+            data.eligibleForClick = false;
+            if (data.pointerPress != data.pointerDrag)
+            {
+                ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+                data.pointerPress = null;
+                data.rawPointerPress = null;
+            }
+
+            bool overTarget = target != null && target.activeInHierarchy;
+            Vector2 end = overTarget ? ScreenPoint(target) : data.position;
+            data.delta = end - data.position;
+            data.position = end;
+            data.pointerCurrentRaycast = new RaycastResult { gameObject = overTarget ? target : null };
+            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
+
+            data.delta = Vector2.zero;
+            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
+            bool dropped = overTarget && ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler) != null;
+            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
+            data.dragging = false;
+            data.pointerDrag = null;
+            return dropped;
+        }
+
+        // The player types text into field (replacing what was there), then leaves it: onValueChanged
+        // for each character, then onEndEdit. Nothing happens on an inactive or non-interactable field.
+        public static void Type(InputField field, string text)
+        {
+            if (field == null || !field.IsActive() || !field.IsInteractable()) return;
+            text = text ?? string.Empty;
+            if (text.Length == 0) field.text = text;
+            for (int i = 1; i <= text.Length; i++) field.text = text.Substring(0, i);
+            field.onEndEdit.Invoke(field.text);
+        }
+    }
+}
