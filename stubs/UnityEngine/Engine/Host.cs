@@ -50,7 +50,11 @@ namespace UnityEngine
             pendingScene = null; pendingOperation = null; activeScene = ""; deferred = null;
             Time.time = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = FixedStep;
             Physics.Reset();
+            Screen.Reset();
+            QualitySettings.Reset();
+            Application.OpenedUrls.Clear();
             ResetInput();
+            ResetPlugins();
         }
         static partial void ResetInput();
 

@@ -1,5 +1,6 @@
 // Stands in for the engine's input module (Unity's StandaloneInputModule): the host delivers the
-// player's clicks, drags and typing to the UI event system.
+// player's clicks, drags and typing to the UI event system. Each runs inside the frame loop's
+// scheduler (Host.Run); what the handlers destroy goes at the next frame's end.
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -32,6 +33,13 @@ namespace UnityEngine
         // Returns whether a click handler took it.
         public static bool Click(GameObject go)
         {
+            bool taken = false;
+            Run(() => taken = ClickNow(go));
+            return taken;
+        }
+
+        static bool ClickNow(GameObject go)
+        {
             if (go == null || !go.activeInHierarchy) return false;
             PointerEventData data = Press(go);
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
@@ -44,6 +52,13 @@ namespace UnityEngine
         // OnBeginDrag and OnDrag; on release OnDrop goes to the nearest IDropHandler up target's
         // hierarchy, then the dragged object gets OnEndDrag. Returns whether a drop handler took it.
         public static bool DragAndDrop(GameObject item, GameObject target)
+        {
+            bool dropped = false;
+            Run(() => dropped = DragAndDropNow(item, target));
+            return dropped;
+        }
+
+        static bool DragAndDropNow(GameObject item, GameObject target)
         {
             if (item == null || !item.activeInHierarchy) return false;
             PointerEventData data = Press(item);
@@ -84,6 +99,11 @@ namespace UnityEngine
         // The player types text into field (replacing what was there), then leaves it: onValueChanged
         // for each character, then onEndEdit. Nothing happens on an inactive or non-interactable field.
         public static void Type(InputField field, string text)
+        {
+            Run(() => TypeNow(field, text));
+        }
+
+        static void TypeNow(InputField field, string text)
         {
             if (field == null || !field.IsActive() || !field.IsInteractable()) return;
             text = text ?? string.Empty;

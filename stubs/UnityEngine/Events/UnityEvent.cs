@@ -16,7 +16,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        List<UnityAction> m_Calls;
+        [NonSerialized] List<UnityAction> m_Calls;
         List<UnityAction> calls { get { return m_Calls ?? (m_Calls = new List<UnityAction>()); } }
 
         public void AddListener(UnityAction call) { calls.Add(call); }
@@ -33,7 +33,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        List<UnityAction<T0>> m_Calls;
+        [NonSerialized] List<UnityAction<T0>> m_Calls;
         List<UnityAction<T0>> calls { get { return m_Calls ?? (m_Calls = new List<UnityAction<T0>>()); } }
 
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }

@@ -30,7 +30,7 @@ namespace UnityEngine.FrameRecorder
         public string pattern;
     }
 
-    public abstract class RecorderSettings
+    public abstract class RecorderSettings : ScriptableObject
     {
         public OutputPath m_DestinationPath = new OutputPath();
         public FileNameGenerator m_BaseFileName = new FileNameGenerator();

@@ -27,7 +27,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
-        Sprite m_OverrideSprite; // not serialized: a clone starts without it
+        [System.NonSerialized] Sprite m_OverrideSprite; // a clone starts without it, as in Unity
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 

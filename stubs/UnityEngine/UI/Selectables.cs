@@ -109,7 +109,7 @@ namespace UnityEngine.UI
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
-        Vector2 m_NormalizedPosition = new Vector2(0, 1);
+        [NonSerialized] Vector2 m_NormalizedPosition = new Vector2(0, 1);
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
