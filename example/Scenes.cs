@@ -64,7 +64,7 @@ public static partial class Scenes
         player.tag = "Player";
         player.transform.position = new Vector3(50, 0, 50);
         player.AddComponent<CharacterController>();
-        player.AddComponent<AudioSource>();
+        player.AddComponent<AudioSource>().clip = Build.Clip("footstep");
         GameObject character = Build.Go("Character", player);
         character.AddComponent<Animator>();
         GameObject armor = Build.Go("Armor", character);
@@ -94,10 +94,12 @@ public static partial class Scenes
         // Movement controls: joystick, shoot, pick up, menus, minimap.
         GameObject movement = Build.Ui("Movement", canvas);
         Build.Ui("Joystick", movement).AddComponent<SimpleJoystick>();
-        GameObject interact = Build.Button("PickUp_Button", movement, null, "Pick up").gameObject;
-        interact.SetActive(false);
+        // Shown by its images (TriggerEnterSelectObject enables them), hidden until a pick-up is near.
+        GameObject interact = Build.Button("PickUp_Button", movement, () => pcm.pickUpItem(), "Pick up").gameObject;
+        interact.GetComponent<Image>().enabled = false;
         pcm._interactButton = interact;
         pcm._interactButtonInner = Build.Image("Inner", interact).gameObject;
+        pcm._interactButtonInner.GetComponent<Image>().enabled = false;
         Build.Button("Shoot_Button", movement, () => pcm.shootLaser(), "Shoot");
         Build.Button("Inventory_Button", movement, () => menu.showPlayerInventoryUI(), "Inventory");
         Build.Button("Crafting_Button", movement, () => menu.openCraftingMenu(), "Crafting");
@@ -129,7 +131,7 @@ public static partial class Scenes
         inventory._slotItemUIObject = slotItem;
         inventory._defaultSlotGO = slotItem;
         inventory._inventorySlots = 20;
-        inventory._slotsGO = Build.Ui("Slots", inventoryUi);
+        inventory._slotsGO = Build.Ui("Slots_Player", inventoryUi);    // item names read "<item>&Slots_Player"
         inventory._player = player;
         inventory._food = Build.Clip("food");
         inventory._drink = Build.Clip("drink");
@@ -183,12 +185,13 @@ public static partial class Scenes
         stats._levelUpEffect = Build.Go("LevelUpEffect", player);
         stats._levelUpEffect.SetActive(false);
 
-        // Crafting menu and the building info.
-        GameObject craftingUi = Build.Panel("CraftingUI", playerInventoryUi, false);
+        // Crafting menu and the building info: on the canvas, openCraftingMenu shows them without the inventory screen.
+        GameObject craftingUi = Build.Panel("CraftingUI", canvas, false);
         BuildableObjectsConstructor constructor = craftingUi.AddComponent<BuildableObjectsConstructor>();
         constructor.buttonObject = buttonUi;
         constructor.container = Build.Ui("Buttons", craftingUi);
-        GameObject craftableUi = Build.Panel("CraftableObjectUI", playerInventoryUi, false);
+        Build.Button("CloseCrafting", craftingUi, () => menu.closeUI(), "Close");
+        GameObject craftableUi = Build.Panel("CraftableObjectUI", canvas, false);
         CraftableBuildableInfoUI craftable = craftableUi.AddComponent<CraftableBuildableInfoUI>();
         craftable._itemName = Build.Text("Name", craftableUi);
         craftable._itemDesc = Build.Text("Desc", craftableUi);
@@ -206,7 +209,7 @@ public static partial class Scenes
         builder._gridUI = gridUi;
         builder._player = player;
         builder._buildStartPosition = Build.Go("BuildStartPosition", player).transform;
-        builder._buildStartPosition.localPosition = new Vector3(0, 0, 4);
+        builder._buildStartPosition.localPosition = new Vector3(0, -1, 4);    // below the ground, so the camera's line to it meets the ground
         builder._selectedMaterial = Build.Material("selected");
         builder._notAbleToBuildMaterial = Build.Material("notAbleToBuild");
         builder._startingMaterial = Build.Material("standard");
@@ -218,6 +221,10 @@ public static partial class Scenes
         Build.Button("Build", buildUi, () => builder.setIsBuilt(), "Build");
         Build.Button("Rotate", buildUi, () => builder.rotateBuildableObject(), "Rotate");
         Build.Button("Cancel", buildUi, () => builder.cancleUI(), "Cancel");
+        Build.Button("MoveLeft", buildUi, () => builder.moveLeft(), "<");
+        Build.Button("MoveRight", buildUi, () => builder.moveRight(), ">");
+        Build.Button("MoveUp", buildUi, () => builder.moveUp(), "^");
+        Build.Button("MoveDown", buildUi, () => builder.moveDown(), "v");
 
         // Containers (and the ship's cargo).
         GameObject containerUi = Build.Panel("ItemContainerUI", playerInventoryUi, false);
@@ -225,7 +232,7 @@ public static partial class Scenes
         container._slotUIObject = slot;
         container._slotItemUIObject = slotItem;
         container._defaultSlotGO = slotItem;
-        container._slotsGOItemCont = Build.Ui("Slots_Container", containerUi);
+        container._slotsGOItemCont = Build.Ui("Slot_Container", containerUi);    // item names read "<item>&Slot_Container"
         container._player = player;
         container._playerInv = inventory;
         container._goldGainText = Build.Text("GoldGain", containerUi);
@@ -236,8 +243,8 @@ public static partial class Scenes
         inventory._itemContainerUI = container;
         GameObject shipShopInfo = Build.Panel("ShipShopInfo", playerInventoryUi, false);
 
-        // The item shop.
-        GameObject itemShopUi = Build.Panel("ItemShopUI", playerInventoryUi, false);
+        // The item shop: on the canvas, showInteractMenuShop shows it without the inventory screen.
+        GameObject itemShopUi = Build.Panel("ItemShopUI", canvas, false);
         ItemShopController shop = Build.Ui("Shop", itemShopUi).AddComponent<ItemShopController>();
         shop.buttonObject = buttonUi;
         shop.listItemObject = UiPrefabs.ButtonUi("ShopListItem");
@@ -249,6 +256,7 @@ public static partial class Scenes
         shop._playerInv = inventory;
         shop._shopItems.AddRange(Prefabs.ShopItems);
         Build.Button("Buy", itemShopUi, () => shop.buyItemsInList(), "Buy");
+        Build.Button("Close", itemShopUi, () => menu.closeUI(), "Close");
 
         // The production screen.
         GameObject prodUi = Build.Panel("ProducableBuildingUI", playerInventoryUi, false);
@@ -261,7 +269,8 @@ public static partial class Scenes
         prod.scroll = Build.Ui("Scroll", prodUi).AddComponent<ScrollRect>();
         prod._listContent = Build.Ui("Content", prod.scroll.gameObject);
         prod._toProduceGoUIContainer = prod._listContent;
-        prod._slotItemUIObject = slotItem;
+        prod._slotItemUIObject = UiPrefabs.SlotItem();
+        prod._slotItemUIObject.AddComponent<Button>().interactable = false;    // taken by a click once done (disableFirstProduceSlot)
         prod._defaultSlotGO = slotItem;
         prod._toProduceUIGO = UiPrefabs.ProdItem(false);
         prod._toProduceOneUIGO = UiPrefabs.ProdItem(true);
@@ -275,18 +284,21 @@ public static partial class Scenes
         prod._produceSlot = ProdSlot("Outtake");
         prod._produceSlot2 = ProdSlot("Outtake2");
         prod._produceSlot3 = ProdSlot("Outtake3");
-        prod._intakeSlotImg = Build.Image("IntakeImg", prod._intakeSlot);
-        prod._produceSlotImg = Build.Image("OuttakeImg", prod._produceSlot);
-        prod._produceSlotImg2 = Build.Image("OuttakeImg", prod._produceSlot2);
-        prod._produceSlotImg3 = Build.Image("OuttakeImg", prod._produceSlot3);
-        prod._lowerTimeButton = Build.Button("LowerTime", prodUi, null, "Lower time").gameObject;
-        prod._lowerTimeButton.AddComponent<LowerTimeButton>();
+        // A slot's first child is its item: the slot images are the slots' own backgrounds.
+        prod._intakeSlotImg = prod._intakeSlot.GetComponent<Image>();
+        prod._produceSlotImg = prod._produceSlot.GetComponent<Image>();
+        prod._produceSlotImg2 = prod._produceSlot2.GetComponent<Image>();
+        prod._produceSlotImg3 = prod._produceSlot3.GetComponent<Image>();
+        Build.Button("AddEnergy", prodUi, () => prod.addEnergy(), "Add energy");
+        prod._lowerTimeButton = Build.Button("LowerTime", prodUi, () => prod.lowerTimeBy(), "Lower time").gameObject;
+        LowerTimeButton lowerTime = prod._lowerTimeButton.AddComponent<LowerTimeButton>();
+        (lowerTime._timeToLower, lowerTime._timeToLowerCost) = (10, 5);
         prod._lowerTimeButtonAdd = Build.Button("LowerTimeVideo", prodUi, () => prod.lowerTimeByVideo(), "Video").gameObject;
+        prod._lowerTimeButtonAdd.AddComponent<LowerTimeButton>()._timeToLower = 10;
 
         // Quests.
         GameObject tasksUi = Build.Panel("TasksPanelUI", playerInventoryUi, false);
         QuestController quests = tasksUi.AddComponent<QuestController>();
-        quests._maxQuestItemCount = 5;
         quests._questListUIGO = UiPrefabs.QuestRow();
         quests._questList = Build.Ui("Quests", tasksUi);
         quests._possibleQuestItems = Prefabs.QuestItems;
@@ -301,35 +313,41 @@ public static partial class Scenes
         firebase._registerButton = Build.Button("Register", firebase._loginUI, () => firebase.registereButtonOnClick(), "Register").gameObject;
         firebase._loginButton = Build.Button("Login", firebase._loginUI, () => firebase.signInUser(), "Login").gameObject;
         firebase._backToLogin = Build.Button("BackToLogin", firebase._loginUI, () => firebase.goBackToLogin(), "Back").gameObject;
-        Build.Button("ResetPassword", firebase._loginUI, () => firebase.resetPassword(), "Reset password");
+        firebase._confirmButton.SetActive(false);
+        firebase._backToLogin.SetActive(false);
         Build.Button("Players", movement, () => firebase.setUsersUIActive(), "Players");
         firebase._usersUI = Build.Panel("UsersUI", onlineUi, false);
         firebase.userList = Build.Ui("UserList", firebase._usersUI);
         firebase._userButton = UiPrefabs.ButtonUi("UserButton");
-        firebase._getGoldUI = Build.Panel("GetGoldUI", onlineUi, false);
-        firebase._getGold = Build.Text("Gold", firebase._getGoldUI);
-        Build.Button("GetGold", firebase._getGoldUI, () => firebase.getUserGold(), "Collect");
         firebase._loadingUI = Build.Panel("OnlineLoading", onlineUi, false);
+        // The player shop: the list, the selling part (hidden when full or visiting) and the gold to pick up.
         GameObject mpShopUi = Build.Panel("MultiplayerShopUI", playerInventoryUi, false);
-        firebase._sellItemUI = mpShopUi;
         firebase.itemList = Build.Ui("ShopItems", mpShopUi);
         firebase.listItemObject = UiPrefabs.ButtonUi("MpShopItem");
         firebase._maxItemCount = Build.Text("MaxItems", mpShopUi);
-        firebase._valueForSale = Build.Input("Price", mpShopUi);
-        firebase._toSaleSlot = Object.Instantiate(slot, mpShopUi.transform);
+        firebase._sellItemUI = Build.Ui("SellItemUI", mpShopUi);
+        firebase._valueForSale = Build.Input("Price", firebase._sellItemUI);
+        firebase._toSaleSlot = Object.Instantiate(slot, firebase._sellItemUI.transform);
         firebase._toSaleSlot.name = "MP_SHOP";
         firebase._toSaleSlot.AddComponent<MpShopDropHandler>()._playerInventory = inventory;
-        Build.Button("Sell", mpShopUi, () => firebase.writeUserStoreItem(), "Sell");
+        Build.Button("Sell", firebase._sellItemUI, () => firebase.writeUserStoreItem(), "Sell");
+        firebase._getGoldUI = Build.Panel("GetGoldUI", mpShopUi);
+        firebase._getGold = Build.Text("Gold", firebase._getGoldUI);
+        Build.Button("GetGold", firebase._getGoldUI, () => firebase.getUserGold(), "Collect");
         firebase._playerInventory = inventory;
+        // The shop stand in the world: a click opens the player shop (the visited player's in MultiplayerScene).
+        Build.Go<MultiplayerShopController>("MultiplayerShop")._firebaseAuth = firebase;
 
         // In-app purchase and options.
         GameObject iapUi = Build.Panel("IAPUI", canvas, false);
         IAPController iap = iapUi.AddComponent<IAPController>();
         iap._gold = Build.Text("Gold", iapUi);
         iap._spaceBucks = Build.Text("SpaceBucks", iapUi);
+        Build.Button("IAP_Button", movement, () => game.openCloseIAPUI(), "Space bucks");
         GameObject optionsUi = Build.Panel("OptionsUI", canvas, false);
         Build.Button("Menu", optionsUi, () => game.goBackToMenu(), "Menu");
         Build.Button("WorldMap", optionsUi, () => game.goBackToMenuWorldMap(), "World map");
+        Build.Button("ResetPassword", optionsUi, () => firebase.resetPassword(), "Reset password");
 
         // Saving.
         AutoSave autoSave = Build.Go<AutoSave>("_AutoSave");
@@ -352,6 +370,7 @@ public static partial class Scenes
         menu.playerInventoryUI = playerInventoryUi;
         menu._movementUI = movement;
         menu.plantsInventoryUI = Build.Panel("PlantsInventoryUI", playerInventoryUi, false);
+        menu.plantsInventoryUI.AddComponent<PlantInventory>().buttonObject = buttonUi;
         menu.shopUI = itemShopUi;
         menu._shipShopMenu = containerUi;
         menu._producableBuildingUI = prodUi;
@@ -370,12 +389,14 @@ public static partial class Scenes
 
         // The player's gun.
         GameObject gun = Build.Go("RayGun", player);
+        gun.AddComponent<AudioSource>();
         RayGun rayGun = gun.AddComponent<RayGun>();
         rayGun.bullet = Prefabs.Bolt;
         rayGun.shootPos = Build.Go("ShootPos", gun).transform;
         rayGun.shootPos.localPosition = new Vector3(0, 1, 1);
         rayGun._laserShoot = Build.Clip("laser");
-        rayGun._weaponSLider = Build.Slider("Weapon", movement, 3);
+        rayGun._weaponSLider = Build.Slider("Weapon", movement);
+        rayGun._weaponSLider.value = 100;
         Build.Image("Fill", rayGun._weaponSLider.gameObject);
         rayGun._steamAndSound = Build.Go("Steam", gun);
         rayGun._steamAndSound.SetActive(false);

@@ -41,7 +41,7 @@ public static class UiPrefabs
         b._itemName = Build.Text("Name", p);
         b._innerImage = Build.Image("Icon", p);
         b._gold = Build.Text("Gold", p, "0");
-        b._stack = Build.Text("Stack", p, "0");
+        b._stack = Build.Text("stackNum", p, "0");    // InventoryItem.updateItemStack writes the row count here
         b._goldIcon = Build.Image("GoldIcon", p);
         b._sellBtn = Build.Button("SellButton", p, null, "Sell");
         b._itemDescIcon1 = Build.Image("Desc1", p);

@@ -60,7 +60,7 @@ public class BuildController : MonoBehaviour
 		// any preview spawns.
 		if (name.ToLower().Contains("taskpanel") && Game.current.questBuildingBuilt)
 		{
-			TranslationManager.instance.getSingleLocalizedValueForKey("only.one.quest.building");
+			NotificationController.Instance.showNotification(TranslationManager.instance.getSingleLocalizedValueForKey("only.one.quest.building"));
 			return;
 		}
 		_cameraToStandardPos = false;

@@ -85,7 +85,7 @@ public class CraftableBuildableInfoUI : MonoBehaviour
             }
         }
 
-        _learnorBuildButton.GetComponentInChildren<Text>().text = TranslationManager.instance.getSingleLocalizedValueForKey("buy.name.label");
+        _learnorBuildButton.GetComponentInChildren<Text>(true).text = TranslationManager.instance.getSingleLocalizedValueForKey("buy.name.label");
     }
 
     /// <summary>

@@ -152,7 +152,6 @@ public class FirebaseAuth : MonoBehaviour
         _confirmButton.SetActive(true);
         _registerButton.SetActive(false);
         _backToLogin.SetActive(true);
-        goBackToLogin();
     }
 
     public void goBackToLogin()
@@ -169,7 +168,7 @@ public class FirebaseAuth : MonoBehaviour
         if (_user != null)
         {
             Firebase.Database.FirebaseDatabase.DefaultInstance
-                .GetReference("user-gold/" + _user.UserId)
+                .GetReference("user-gold/" + (setText ? _user.UserId : _userIdToVisit))
                 .GetValueAsync().ContinueWith(task =>
                 {
                     if (task.IsFaulted)
@@ -205,7 +204,7 @@ public class FirebaseAuth : MonoBehaviour
                         else
                         {
                             int goldCount = gold.goldToPickup + shopGold;
-                            writeGold(goldCount);
+                            writeGold(goldCount, gold.spaceMoney);
                         }
                     }
                 });
@@ -517,7 +516,6 @@ public class FirebaseAuth : MonoBehaviour
                     Dictionary<string, System.Object> childUpdates = new Dictionary<string, System.Object>();
                     childUpdates["/user-shopitems/" + _user.UserId + "/" + key] = entryValues;
                     dbReference.UpdateChildrenAsync(childUpdates);
-                    _playerInventory.removeObjectFromInventory(_toSaleSlot.transform.GetChild(0).gameObject);
                     Destroy(_toSaleSlot.transform.GetChild(0).gameObject);
                     stackAndClean();
                     getUserStoreData();
@@ -758,9 +756,9 @@ public class FirebaseAuth : MonoBehaviour
         dbReference.Child("user-gold").Child(_user.UserId).SetRawJsonValueAsync(json);
     }
 
-    void writeGold(int gold)
+    void writeGold(int gold, int spaceMoney)
     {
-        UserGold gol = new UserGold(gold, Game.current.spaceMoney);
+        UserGold gol = new UserGold(gold, spaceMoney);
         string json = JsonUtility.ToJson(gol);
         dbReference.Child("user-gold").Child(_userIdToVisit).SetRawJsonValueAsync(json);
     }

@@ -129,8 +129,8 @@ public class PlayerInventory : BaseStorage, IHasChanged
     }
 
     /// <summary>
-    /// Each case only acts below 100, so using an item at a full stat consumes nothing. The data
-    /// list loses the whole clicked stack, while the UI stack is only lowered by one.
+    /// Each case only acts below 100, so using an item at a full stat consumes nothing. One unit
+    /// leaves the data list and the UI stack.
     /// </summary>
     void useItem(InventoryItem inventoryItem)
     {
@@ -143,7 +143,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
                     Game.current.character.characterFood += calcualteDiff(Game.current.character.characterFood, 5);
                     _foodWaterSystem.updateUI();
                     
-                    removeObjectFromInventory(inventoryItem.gameObject);
+                    removeOneObjectFromInventory(inventoryItem.gameObject);
 
                     SlotHandler[] slotItems = FindObjectsOfType<SlotHandler>();
 
@@ -169,7 +169,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
                 {
                     Game.current.character.characterWater += calcualteDiff(Game.current.character.characterWater, 5);
                     _foodWaterSystem.updateUI();
-                    removeObjectFromInventory(inventoryItem.gameObject);
+                    removeOneObjectFromInventory(inventoryItem.gameObject);
                     
                     if (DragHandler.itemClicked.gameObject.GetComponent<InventoryItem>()._itemStack > 1)
                     {
@@ -190,7 +190,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
                 if (Game.current.character.characterHP < 100)
                 {
                     Game.current.character.characterHP += calcualteDiff(Game.current.character.characterHP, 10);
-                    removeObjectFromInventory(inventoryItem.gameObject);
+                    removeOneObjectFromInventory(inventoryItem.gameObject);
                     
                     if (DragHandler.itemClicked.gameObject.GetComponent<InventoryItem>()._itemStack > 1)
                     {
@@ -531,8 +531,8 @@ public class PlayerInventory : BaseStorage, IHasChanged
     }
 
     /// <summary>
-    /// Loops once per unit; each pass removes the whole stack from the player list, or one unit
-    /// from the container, chosen by the "_Player" name tag.
+    /// Loops once per unit; each pass removes one unit from the player list, or from the
+    /// container, chosen by the "player" name tag.
     /// </summary>
     public void removeForItemCount(DragHandler dragHandler)
     {
@@ -541,9 +541,9 @@ public class PlayerInventory : BaseStorage, IHasChanged
         {
             for (int i = 0; i < inventoryItem._itemStack; i++)
             {
-                if (DragHandler.itemClicked.name.Contains("_Player"))
+                if (DragHandler.itemClicked.name.ToLower().Contains("player"))
                 {
-                    removeObjectFromInventory(DragHandler.itemClicked);
+                    removeOneObjectFromInventory(DragHandler.itemClicked);
                 }
                 else
                 {

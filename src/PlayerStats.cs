@@ -52,8 +52,9 @@ public class PlayerStats : MonoBehaviour
         changeArmorTo(getInvItem(Game.current.character.armourName));
         if (!Game.current.character.armourName.Equals("armor_naked"))
         {
-            // Saved armour other than the naked one also gets an item in the armour slot.
-            playerInventory.createNewInventoryItem(_armorSlot.transform, getInvItem(Game.current.character.armourName).gameObject, playerInventory._slotItemUIObject);
+            // Saved armour other than the naked one also gets an item in the armour slot, named
+            // as one dropped there so that taking it out resets the armour.
+            playerInventory.createNewInventoryItem(_armorSlot.transform, getInvItem(Game.current.character.armourName).gameObject, playerInventory._slotItemUIObject).name = Game.current.character.armourName + "&armo_slot";
         }
     }
 

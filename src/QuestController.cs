@@ -95,9 +95,8 @@ public class QuestController : MonoBehaviour {
             completeQuest(questListItem);
         });
         questUIListItem._goldText.text = "" + questItem._gold;
-        // The quest index comes from this quest's position in the saved list, which can differ
-        // from the _questIndex stored in the data.
-        questUIListItem._questIndex = i;
+        // The row keeps the saved quest's own index, which completeQuest looks it up by.
+        questUIListItem._questIndex = questItem._questIndex;
         questUIListItem._questItem1Req = questItem._questItem1Req;
         questUIListItem._questItem2Req = questItem._questItem2Req;
         questUIListItem._questItem3Req = questItem._questItem3Req;
@@ -141,6 +140,8 @@ public class QuestController : MonoBehaviour {
         });
 
         QuestItemData questItemData = new QuestItemData();
+        // A new quest takes the first index no open quest holds, so completeQuest finds only it.
+        while (Game.current.questItems.Exists(q => q._questIndex == i)) i++;
         questItemData._questIndex = i;
         questUIListItem._questIndex = i;
 

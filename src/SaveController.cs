@@ -142,8 +142,9 @@ public class SaveController : MonoBehaviour {
 							float sec = diff.Seconds;
 							float min = diff.Minutes * 60;
 							float hour = diff.Hours * 60 * 60;
+							float day = diff.Days * 24 * 60 * 60;
 
-							float elapsedTime = Mathf.Abs(sec + min + hour);						
+							float elapsedTime = Mathf.Abs(sec + min + hour + day);						
 							
 							Game.current.minusElapsedTime = elapsedTime;
 							Debug.Log("Elapsed TIME ::::::" + elapsedTime);

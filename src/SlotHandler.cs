@@ -60,6 +60,7 @@ public class SlotHandler : MonoBehaviour, IDropHandler
 
                         GameObject obj = DragHandler.itemBeginDragged;
                         GameObject inventoryItemGameObject = player.GetComponent<PlayerControllerManager>()._playerInventory.createNewInventoryItem(transform, obj, null);
+                        inventoryItemGameObject.GetComponent<InventoryItem>()._itemStack = 1;
 
                         // The copy in the seed slot cannot itself be dragged.
                         inventoryItemGameObject.GetComponent<DragHandler>().setInteractable(false);

@@ -10,7 +10,7 @@ public class UnlockManager : MonoBehaviour {
         {
             // Applies the same unlock rule as UnlockableItem, using _purchased as it stands when
             // this Start runs.
-            if (item._unlockedAtLevel >= Game.current.character.characterLevel && item._purchased) {
+            if (item._unlockedAtLevel <= Game.current.character.characterLevel && item._purchased) {
                 item._isLocked = false;
             }
         }

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Unlock state for an item: it unlocks only when purchased and _unlockedAtLevel is at least the
-/// character level.
+/// Unlock state for an item: it unlocks only when purchased and the character has reached
+/// _unlockedAtLevel.
 /// </summary>
 public class UnlockableItem : MonoBehaviour {
 
@@ -24,7 +24,7 @@ public class UnlockableItem : MonoBehaviour {
 
         // Nothing here ever sets _isLocked back to true; a later change to the level or purchase
         // list will not relock the item.
-        if (_unlockedAtLevel >= Game.current.character.characterLevel && _purchased)
+        if (_unlockedAtLevel <= Game.current.character.characterLevel && _purchased)
         {
             _isLocked = false;
         }
@@ -40,7 +40,7 @@ public class UnlockableItem : MonoBehaviour {
             _purchased = true;
         }
 
-        if (_unlockedAtLevel >= Game.current.character.characterLevel && _purchased)
+        if (_unlockedAtLevel <= Game.current.character.characterLevel && _purchased)
         {
             _isLocked = false;
         }

@@ -1,6 +1,7 @@
 // Stands in for the engine's input module (Unity's StandaloneInputModule): the host delivers the
-// player's clicks, drags and typing to the UI event system. Each runs inside the frame loop's
-// scheduler (Host.Run); what the handlers destroy goes at the next frame's end.
+// player's clicks, drags and typing to the UI event system, and mouse drags over colliders. Each
+// runs inside the frame loop's scheduler (Host.Run); what the handlers destroy goes at the next
+// frame's end.
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -110,6 +111,16 @@ namespace UnityEngine
             if (text.Length == 0) field.text = text;
             for (int i = 1; i <= text.Length; i++) field.text = text.Substring(0, i);
             field.onEndEdit.Invoke(field.text);
+        }
+
+        // One frame of the mouse dragging over go: like the engine, OnMouseDrag goes to the behaviours
+        // of an active object with a collider (the drag's motion is read through SetAxis "Mouse X/Y").
+        // Returns whether it was sent.
+        public static bool MouseDrag(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy || go.GetComponent<Collider>() == null) return false;
+            Run(() => { foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) SendMessage(m, "OnMouseDrag"); });
+            return true;
         }
     }
 }

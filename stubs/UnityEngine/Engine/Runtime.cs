@@ -236,8 +236,9 @@ namespace UnityEngine
         public float normalizedTime;
         public float length => 1f;
         public bool IsName(string n) => stateName == n;
-        public int shortNameHash => stateName?.GetHashCode() ?? 0;
-        public int fullPathHash => shortNameHash;
+        public int shortNameHash => Animator.StringToHash(stateName);
+        // As the engine hashes the state's path on the base layer.
+        public int fullPathHash => Animator.StringToHash("Base Layer." + stateName);
     }
 
     public class Animator : Behaviour
@@ -247,7 +248,18 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public bool applyRootMotion;
-        string state = "Idle";
+        string state = "idle";
+        // Unity's name hash: CRC-32 of the string.
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+            }
+            return (int)~crc;
+        }
         public void SetBool(string n, bool v) => parameters[n] = v;
         public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && (bool)v;
         public void SetFloat(string n, float v) => parameters[n] = v;
