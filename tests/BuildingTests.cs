@@ -210,6 +210,15 @@ public class BuildingTests
         Assert.Null(Play.Find<DialogController>());
         Assert.True(ship != null && platform != null);
 
+        // Saved and loaded again, the platform still takes its ship with it.
+        Play.Find<AutoSave>().saveGame();
+        Host.RunFrame();
+        Play.Restart(Host.PersistentDataPath);
+        Host.LoadScene("Home");
+        Host.RunFrame();
+        ship = Placed("ShipShop_build").Single().gameObject;
+        platform = Placed("ShipShop_platform").Single().gameObject;
+        Assert.True(Host.Click(platform));
         Play.Click("DeleteObject");
         Assert.True(Host.Click(Play.Find<DialogController>()._yesButton.gameObject));
         Host.RunFrame();

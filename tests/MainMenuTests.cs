@@ -18,18 +18,7 @@ public class MainMenuTests
     // A start of the game as after a restart: statics back, the save folder kept when given.
     internal static string Start(string path = null, string scene = "MainMenu")
     {
-        Host.Reset();
-        Host.ResetPlugins();
-        Host.PersistentDataPath = path ?? Directory.CreateTempSubdirectory().FullName;
-        SaveLoad.savedGames.Clear();
-        Game.current = null;
-        TranslationManager.instance = null;
-        NotificationController.Instance = null;
-        GameController.showPlanet = false;
-        WorldMapController._checkSpawnPoint = false;
-        Host.RegisterScene("MainMenu", Scenes.MainMenu);
-        Host.RegisterScene("Permission", Scenes.Permission);
-        Host.RegisterScene("Home", () => Build.Go("HomeStandIn"));
+        Play.Restart(path);
         if (scene != null) Host.LoadScene(scene);
         return Host.PersistentDataPath;
     }
