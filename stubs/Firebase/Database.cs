@@ -224,9 +224,6 @@ namespace Firebase.Database
         public string Key { get; private set; }
         // A leaf (string, bool, long, double), a Dictionary<string, object> of the node, or null.
         public object Value { get { return value; } }
-        public bool Exists { get { return value != null; } }
-        public bool HasChildren { get { return value is Dictionary<string, object>; } }
-        public long ChildrenCount { get { return HasChildren ? ((Dictionary<string, object>)value).Count : 0; } }
 
         // Children in key order.
         public IEnumerable<DataSnapshot> Children
@@ -237,19 +234,5 @@ namespace Firebase.Database
                 return dict == null ? Enumerable.Empty<DataSnapshot>() : dict.OrderBy(kv => kv.Key, KeyComparer.Instance).Select(kv => new DataSnapshot(kv.Key, kv.Value)).ToList();
             }
         }
-
-        public DataSnapshot Child(string path)
-        {
-            object node = value;
-            string[] keys = FirebaseDatabase.split(path);
-            foreach (string k in keys)
-            {
-                var dict = node as Dictionary<string, object>;
-                if (dict == null || !dict.TryGetValue(k, out node)) { node = null; break; }
-            }
-            return new DataSnapshot(keys.Length == 0 ? Key : keys[keys.Length - 1], node);
-        }
-
-        public string GetRawJsonValue() { return value == null ? null : JsonSerializer.Serialize(value); }
     }
 }

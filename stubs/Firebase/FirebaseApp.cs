@@ -27,8 +27,7 @@ namespace Firebase
 
     public class FirebaseException : Exception
     {
-        public int ErrorCode { get; private set; }
-        public FirebaseException(int errorCode, string message) : base(message) { ErrorCode = errorCode; }
+        public FirebaseException(int errorCode, string message) : base(message) { }
     }
 }
 

@@ -286,10 +286,8 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForSeconds _: return Time.time >= c.resumeAt - 1e-4f;
-                case WaitForSecondsRealtime _: return Time.time >= c.resumeAt - 1e-4f;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine inner: return inner.done;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 default: return true;
             }
         }
@@ -318,7 +316,6 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.waitFor = y;
                 if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-                if (y is WaitForSecondsRealtime wr) c.resumeAt = Time.time + wr.seconds;
                 return;
             }
             c.done = true;

@@ -20,8 +20,7 @@ namespace UnityEngine
             RaycastResult hit = new RaycastResult { gameObject = go };
             PointerEventData data = new PointerEventData(EventSystem.current)
             {
-                position = ScreenPoint(go), pressPosition = ScreenPoint(go), pointerCurrentRaycast = hit,
-                pointerPressRaycast = hit, eligibleForClick = true, clickCount = 1, rawPointerPress = go
+                position = ScreenPoint(go), pressPosition = ScreenPoint(go), pointerCurrentRaycast = hit
             };
             // The press goes to the nearest down handler, else to the object that would take the click.
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
@@ -69,36 +68,26 @@ namespace UnityEngine
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                 return false;
             }
-            ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
-
             ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
-            data.dragging = true;
-            data.eligibleForClick = false;
             if (data.pointerPress != data.pointerDrag)
             {
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                 data.pointerPress = null;
-                data.rawPointerPress = null;
             }
 
             bool overTarget = target != null && target.activeInHierarchy;
-            Vector2 end = overTarget ? ScreenPoint(target) : data.position;
-            data.delta = end - data.position;
-            data.position = end;
+            if (overTarget) data.position = ScreenPoint(target);
             data.pointerCurrentRaycast = new RaycastResult { gameObject = overTarget ? target : null };
             ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
 
-            data.delta = Vector2.zero;
             ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
             bool dropped = overTarget && ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.dropHandler) != null;
             ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-            data.dragging = false;
-            data.pointerDrag = null;
             return dropped;
         }
 
-        // The player types text into field (replacing what was there), then leaves it: onValueChanged
-        // for each character, then onEndEdit. Nothing happens on an inactive or non-interactable field.
+        // The player types text into field (replacing what was there), then leaves it: onEndEdit.
+        // Nothing happens on an inactive or non-interactable field.
         public static void Type(InputField field, string text)
         {
             Run(() => TypeNow(field, text));
@@ -107,9 +96,7 @@ namespace UnityEngine
         static void TypeNow(InputField field, string text)
         {
             if (field == null || !field.IsActive() || !field.IsInteractable()) return;
-            text = text ?? string.Empty;
-            if (text.Length == 0) field.text = text;
-            for (int i = 1; i <= text.Length; i++) field.text = text.Substring(0, i);
+            field.text = text;
             field.onEndEdit.Invoke(field.text);
         }
 

@@ -12,12 +12,10 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public PhysicMaterial material, sharedMaterial;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         internal virtual bool Raycast(Vector3 origin, Vector3 dir, float maxDist, out float dist) =>
             Physics.RayBox(origin, dir, bounds, maxDist, out dist);
-        public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(bounds.min, Vector3.Min(bounds.max, p));
     }
 
     public class BoxCollider : Collider
@@ -52,14 +50,6 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(2 * radius, height, 2 * radius));
-    }
-
-    public class MeshCollider : Collider { public bool convex; public Mesh sharedMesh; }
 
     public class TerrainCollider : Collider
     {
@@ -115,7 +105,6 @@ namespace UnityEngine
             transform.position = p;
             return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
-        public bool SimpleMove(Vector3 speed) { Move((speed + Physics.gravity) * Time.deltaTime); return isGrounded; }
     }
 
     [Flags]
@@ -124,7 +113,6 @@ namespace UnityEngine
         None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16,
         FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public class Rigidbody : Component
     {
@@ -132,9 +120,6 @@ namespace UnityEngine
         public bool isKinematic, useGravity = true, detectCollisions = true;
         public float mass = 1f, drag, angularDrag = 0.05f;
         public Vector3 velocity, angularVelocity;
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += force / mass;
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
     }
 
     public struct RaycastHit
@@ -160,11 +145,8 @@ namespace UnityEngine
             layerNames.Add(layerName);
             return layerNames.Count - 1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < layerNames.Count ? layerNames[layer] : "";
-        public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public static class Physics
     {
@@ -256,17 +238,9 @@ namespace UnityEngine
             }
             return hit.collider != null;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers) =>
             Raycast(start, end - start, out hit, (end - start).magnitude, layerMask);
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) =>
-            Linecast(start, end, out _, layerMask);
 
-        public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask = AllLayers) =>
-            Live().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (c.ClosestPoint(p) - p).magnitude <= r).ToArray();
     }
 }

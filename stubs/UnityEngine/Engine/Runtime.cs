@@ -14,11 +14,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
-        public static float fixedDeltaTime => Host.FixedStep;
-        public static float unscaledDeltaTime => Host.FixedStep;
-        public static float timeSinceLevelLoad => time;
-        public static float realtimeSinceStartup => time;
-        public static float unscaledTime => time;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
@@ -29,14 +24,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Host.Log(message?.ToString());
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Host.Log("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Host.Log("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Host.ReportError(e, null);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
     }
 
     public enum RuntimePlatform
@@ -58,17 +48,11 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
         public static string identifier { get; set; } = "com.game.farming";
-        public static string version => "1.0";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => platform == RuntimePlatform.LinuxEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; }
         public static readonly List<string> OpenedUrls = new List<string>();
         public static void OpenURL(string url) { OpenedUrls.Add(url); Host.Log("[open url] " + url); }
-        public static void Quit() => Host.Log("[quit]");
     }
 
     public struct Resolution
@@ -76,18 +60,13 @@ namespace UnityEngine
         public int width, height, refreshRate;
         public override string ToString() => width + " x " + height;
     }
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, bool full, int rate) => SetResolution(w, h, full);
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
         internal static void Reset() { width = 1280; height = 720; }
     }
 
@@ -101,23 +80,11 @@ namespace UnityEngine
         internal static void Reset() => level = 3;
     }
 
-    public enum KeyCode { None, Space, Escape, Return, Mouse0, Mouse1, A, D, S, W, E, F, Q, R, Tab, LeftShift }
 
     public static class Input
     {
         public static float GetAxis(string axisName) => Host.GetAxis(axisName);
         public static float GetAxisRaw(string axisName) => Host.GetAxis(axisName);
-        public static bool GetKey(KeyCode k) => false;
-        public static bool GetKeyDown(KeyCode k) => false;
-        public static bool GetKeyUp(KeyCode k) => false;
-        public static bool GetKeyDown(string k) => false;
-        public static bool GetMouseButton(int b) => Host.GetAxis("Mouse" + b) != 0;
-        public static bool GetMouseButtonDown(int b) => false;
-        public static bool GetMouseButtonUp(int b) => false;
-        public static bool GetButton(string n) => Host.GetAxis(n) != 0;
-        public static bool GetButtonDown(string n) => false;
-        public static Vector3 mousePosition => new Vector3(Host.GetAxis("MouseX"), Host.GetAxis("MouseY"), 0);
-        public static int touchCount => 0;
     }
 
     // ---- assets: placeholders with a name ----
@@ -131,18 +98,12 @@ namespace UnityEngine
         public Texture2D texture;
         public static Sprite Create(string name) => new Sprite { name = name };
     }
-    public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
     public class Material : Object
     {
         public Color color = Color.white;
-        public Shader shader;
         public Texture mainTexture;
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; color = source.color; shader = source.shader; mainTexture = source.mainTexture; }
-        public Material(Shader shader) { this.shader = shader; name = shader?.name; }
-        public void SetColor(string prop, Color c) => color = c;
-        public Color GetColor(string prop) => color;
-        public void SetFloat(string prop, float v) { }
+        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
     }
     public class AudioClip : Object
     {
@@ -155,9 +116,6 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
         public override string ToString() => text;
     }
-    public class Mesh : Object { }
-    public class PhysicMaterial : Object { }
-    public class RuntimeAnimatorController : Object { }
 
     // ---- components ----
     public class Renderer : Component
@@ -172,24 +130,12 @@ namespace UnityEngine
         public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
-    public class TrailRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
         public bool flipX, flipY;
     }
-    public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Emit(int n) { }
-    }
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
 
     public class Camera : Behaviour
     {
@@ -201,16 +147,6 @@ namespace UnityEngine
         public float depth;
         public float aspect = 16f / 9f;
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(transform.position, transform.forward);
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) => origin + direction * d;
     }
 
     public class AudioListener : Behaviour { public static float volume { get; set; } = 1; }
@@ -225,7 +161,6 @@ namespace UnityEngine
         public AudioClip lastPlayed { get; private set; }
         public void Play() { isPlaying = clip != null; lastPlayed = clip; }
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip c) { lastPlayed = c; }
         public void PlayOneShot(AudioClip c, float volumeScale) { lastPlayed = c; }
     }
@@ -245,7 +180,6 @@ namespace UnityEngine
     {
         [NonSerialized] public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] public readonly List<string> triggers = new List<string>();
-        public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public bool applyRootMotion;
         string state = "idle";
@@ -265,8 +199,6 @@ namespace UnityEngine
         public void SetFloat(string n, float v) => parameters[n] = v;
         public void SetFloat(string n, float v, float dampTime, float deltaTime) => parameters[n] = v;
         public float GetFloat(string n) => parameters.TryGetValue(n, out object v) ? (float)v : 0f;
-        public void SetInteger(string n, int v) => parameters[n] = v;
-        public int GetInteger(string n) => parameters.TryGetValue(n, out object v) ? (int)v : 0;
         public void SetTrigger(string n) { triggers.Add(n); parameters[n] = true; }
         public void ResetTrigger(string n) => parameters[n] = false;
         public void Play(string stateName) => state = stateName;
@@ -275,7 +207,6 @@ namespace UnityEngine
     }
 
     public class Canvas : Behaviour { public int sortingOrder; public Camera worldCamera; }
-    public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
 
     // ---- yield instructions ----
     public class YieldInstruction { }
@@ -283,32 +214,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : System.Collections.IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     /// <summary>A scene load in progress: its progress climbs over a few frames, then the scene is built.</summary>
@@ -365,16 +270,6 @@ namespace UnityEngine
         public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, options);
     }
 
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public static void SetInt(string k, int v) => values[k] = v;
-        public static int GetInt(string k, int d = 0) => values.TryGetValue(k, out object v) ? (int)v : d;
-        public static void SetString(string k, string v) => values[k] = v;
-        public static string GetString(string k, string d = "") => values.TryGetValue(k, out object v) ? (string)v : d;
-        public static bool HasKey(string k) => values.ContainsKey(k);
-        public static void Save() { }
-    }
 }
 
 namespace UnityEngine.SceneManagement
@@ -385,19 +280,16 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded => true;
         public int buildIndex => 0;
     }
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = Host.activeScene };
         public static void LoadScene(string sceneName) => Host.RequestScene(sceneName, null);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
             Host.RequestScene(sceneName, op);
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName);
     }
 }

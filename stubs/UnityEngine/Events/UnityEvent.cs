@@ -7,20 +7,14 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    [Serializable]
-    public abstract class UnityEventBase
-    {
-    }
-
     // Listeners added at run time are not serialized, so a clone made by Instantiate starts with none.
     [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         [NonSerialized] List<UnityAction> m_Calls;
         List<UnityAction> calls { get { return m_Calls ?? (m_Calls = new List<UnityAction>()); } }
 
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); }
         public void RemoveAllListeners() { calls.Clear(); }
 
         // Listeners added or removed while invoking take effect from the next Invoke.
@@ -31,13 +25,12 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         [NonSerialized] List<UnityAction<T0>> m_Calls;
         List<UnityAction<T0>> calls { get { return m_Calls ?? (m_Calls = new List<UnityAction<T0>>()); } }
 
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.RemoveAll(c => c == call); }
         public void RemoveAllListeners() { calls.Clear(); }
 
         public void Invoke(T0 arg0)

@@ -3,7 +3,6 @@
 // refuses every receipt unless a test calls CrossPlatformValidator.AcceptReceiptsForTests(true).
 // The store keys are not here: the tangles return empty data.
 using System;
-using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
@@ -33,55 +32,29 @@ namespace UnityEngine.Purchasing.Security
     public interface IPurchaseReceipt
     {
         string productID { get; }
-        DateTime purchaseDate { get; }
-        string transactionID { get; }
     }
-
     public class IAPSecurityException : Exception
     {
-        public IAPSecurityException() { }
         public IAPSecurityException(string message) : base(message) { }
     }
-
     public class CrossPlatformValidator
     {
         static bool _accept;
-
-        // Host side, for tests only: off by default; when on, Validate accepts a receipt whose text is
-        // JSON {"productId":"..", "transactionId":".."} or the product id itself.
+        // Host side, for tests only: off by default; when on, Validate accepts a receipt that names
+        // its product.
         public static void AcceptReceiptsForTests(bool accept) { _accept = accept; }
-
         public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
-
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
             if (!_accept || string.IsNullOrEmpty(unityIAPReceipt))
                 throw new IAPSecurityException("receipt refused");
-            string id = unityIAPReceipt, transaction = Guid.NewGuid().ToString("N");
-            if (unityIAPReceipt.TrimStart().StartsWith("{"))
-            {
-                try
-                {
-                    JsonElement root = JsonDocument.Parse(unityIAPReceipt).RootElement;
-                    id = root.TryGetProperty("productId", out JsonElement p) ? p.GetString() : null;
-                    if (root.TryGetProperty("transactionId", out JsonElement t)) transaction = t.GetString();
-                }
-                catch (JsonException) { throw new IAPSecurityException("receipt unreadable"); }
-                if (string.IsNullOrEmpty(id)) throw new IAPSecurityException("receipt has no productId");
-            }
-            return new IPurchaseReceipt[] { new Receipt(id, DateTime.UtcNow, transaction) };
+            return new IPurchaseReceipt[] { new Receipt { productID = unityIAPReceipt } };
         }
-
         class Receipt : IPurchaseReceipt
         {
-            public Receipt(string productID, DateTime purchaseDate, string transactionID)
-            { this.productID = productID; this.purchaseDate = purchaseDate; this.transactionID = transactionID; }
-            public string productID { get; }
-            public DateTime purchaseDate { get; }
-            public string transactionID { get; }
+            public string productID { get; set; }
         }
     }
-
     public class GooglePlayTangle
     {
         public static byte[] Data() { return new byte[0]; }
