@@ -32,7 +32,8 @@ public static partial class Scenes
         GameObject ui = Build.Ui("UI", null);
         GameObject loading = Build.Panel("Loading", ui, false);
         Slider loadingBar = Build.Slider("LoadingBar", loading);
-        Build.Go<SaveController>("_SaveController")._loadingUI = loading;
+        SaveController saveController = Build.Go<SaveController>("_SaveController");
+        saveController._loadingUI = loading;
         if (Object.FindObjectOfType<TranslationManager>() == null) Build.Go<TranslationManager>("TranslationManager");
         GameObject audio = Build.Go("_MainAudioSource");
         audio.tag = "MainAudio";
@@ -356,6 +357,8 @@ public static partial class Scenes
         autoSave._savingImage.SetActive(false);
         autoSave._playerStats = stats;
         autoSave._firebase = firebase;
+        GameObject saveButton = Build.Button("Save", optionsUi, () => autoSave.saveGame(), "Save").gameObject;
+        GameObject deleteSavesButton = Build.Button("DeleteSaves", optionsUi, () => saveController.deleteSaves(), "Delete saves").gameObject;
 
         game._loadingUI = loading;
         game.slider = loadingBar;
@@ -410,8 +413,8 @@ public static partial class Scenes
             tutorial._firstScreenInfo = tutScreen;
             tutorial._shortQuest = Build.Panel("ShortQuest", canvas);
             tutorial._toWorldMap = Build.Button("ToWorldMap", movement).gameObject;
-            tutorial._save1 = Build.Button("Save1", optionsUi).gameObject;
-            tutorial._save2 = Build.Button("Save2", optionsUi).gameObject;
+            tutorial._save1 = saveButton;
+            tutorial._save2 = deleteSavesButton;
             tutorial._online = Build.Button("Online", movement).gameObject;
             tutorial._currencie = Build.Button("Currency", movement).gameObject;
         }

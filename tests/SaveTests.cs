@@ -178,4 +178,18 @@ public class SaveTests
         Assert.Equal(walked, Play.Go("PlayerMax").transform.position);
         Play.NoErrors();
     }
+
+    [Fact]
+    public void J4_TheGameOptionsDeleteTheSaves()
+    {
+        Play.World("Home", "Iron");
+        Play.Click("Options_Button");
+        Play.Click("DeleteSaves");
+        Host.RunFrame();
+        SaveLoad.savedGames.Clear();
+        SaveLoad.Load();
+        Assert.Equal("", SaveLoad.savedGames.Single().character.characterName);
+        Assert.Empty(SaveLoad.savedGames.Single().inventoryItems);
+        Play.NoErrors();
+    }
 }
