@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class MainMenuTests
 {
@@ -23,8 +24,6 @@ public class MainMenuTests
         return Host.PersistentDataPath;
     }
 
-    internal static GameObject Go(string name) => GameObject.Find(name);
-    internal static void Click(string name) => Assert.True(Host.Click(Go(name)), name);
     internal static WorldMapController Map => UnityEngine.Object.FindObjectOfType<WorldMapController>();
     static string SceneName => SceneManager.GetActiveScene().name;
 

@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static MainMenuTests;
+using static Play;
 
 // Stands in for an image effect on the main camera (off until "Fantastic").
 public class CameraEffect : MonoBehaviour { }

@@ -18,7 +18,6 @@ namespace UnityEngine
         public static string PersistentDataPath;
         public static readonly List<Exception> Errors = new List<Exception>();
         public static readonly List<string> Logs = new List<string>();
-        public static bool Quiet;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -38,7 +37,7 @@ namespace UnityEngine
         public static void Log(string text)
         {
             Logs.Add(text);
-            if (!Quiet) Console.WriteLine(text);
+            Console.WriteLine(text);
         }
 
         // ---- host side ----
@@ -48,7 +47,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             scenes.Clear(); prefabs.Clear(); axes.Clear(); Errors.Clear(); Logs.Clear();
             pendingScene = null; pendingOperation = null; activeScene = ""; deferred = null;
-            Time.time = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = FixedStep;
+            Time.time = 0; Time.timeScale = 1; Time.deltaTime = FixedStep;
             Physics.Reset();
             Screen.Reset();
             QualitySettings.Reset();
@@ -121,7 +120,6 @@ namespace UnityEngine
         {
             Time.deltaTime = FixedStep * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             StartAll();
             Each("FixedUpdate");
             Physics.Step();
@@ -154,14 +152,14 @@ namespace UnityEngine
                 if (!m.started && m.awoken && m.isActiveAndEnabled)
                 {
                     m.started = true;
-                    Call(m, "Start");
+                    SendMessage(m, "Start");
                 }
         }
 
         static void Each(string message)
         {
             foreach (MonoBehaviour m in behaviours.ToArray())
-                if (m.started && m.isActiveAndEnabled) Call(m, message);
+                if (m.started && m.isActiveAndEnabled) SendMessage(m, message);
         }
 
         // ---- registry and messages ----
@@ -183,9 +181,9 @@ namespace UnityEngine
             if (!m.awoken)
             {
                 m.awoken = true;
-                Call(m, "Awake");
+                SendMessage(m, "Awake");
             }
-            if (m.enabled && !m.destroyed && m.gameObject.activeInHierarchy) Call(m, "OnEnable");
+            if (m.enabled && !m.destroyed && m.gameObject.activeInHierarchy) SendMessage(m, "OnEnable");
         }
 
         internal static Dictionary<GameObject, bool> ActiveStates(GameObject root)
@@ -212,7 +210,7 @@ namespace UnityEngine
                     else
                     {
                         StopCoroutines(m, x => true);
-                        if (m.awoken && m.enabled) Call(m, "OnDisable");
+                        if (m.awoken && m.enabled) SendMessage(m, "OnDisable");
                     }
                 }
             }
@@ -223,7 +221,7 @@ namespace UnityEngine
             if (!(b is MonoBehaviour m) || b.gameObject.isAsset || !b.gameObject.activeInHierarchy) return;
             if (deferred != null && deferred.Contains(b)) return;
             if (m.enabled) Wake(m);
-            else if (m.awoken) Call(m, "OnDisable");
+            else if (m.awoken) SendMessage(m, "OnDisable");
         }
 
         static MethodInfo FindMethod(Type type, string name, int argc)
@@ -238,7 +236,6 @@ namespace UnityEngine
             return methodCache[(type, name + argc)] = mi;
         }
 
-        internal static object Call(Component c, string method, params object[] args) => SendMessage(c, method, args);
 
         /// <summary>Calls a (possibly private) method by name, as the engine sends its messages; errors are logged, as the engine does.</summary>
         public static object SendMessage(Component c, string method, params object[] args)
@@ -337,7 +334,7 @@ namespace UnityEngine
                 if (Time.time < inv.at - 1e-4f || !invokes.Contains(inv)) continue;
                 invokes.Remove(inv);
                 if (inv.repeat >= 0) invokes.Add((inv.owner, inv.method, inv.at + Math.Max(inv.repeat, FixedStep), inv.repeat));
-                if (inv.owner.isActiveAndEnabled || inv.repeat < 0) Call(inv.owner, inv.method);
+                if (inv.owner.isActiveAndEnabled || inv.repeat < 0) SendMessage(inv.owner, inv.method);
             }
         }
 
@@ -374,8 +371,8 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour m)
             {
-                if (messages && m.awoken && m.enabled) Call(m, "OnDisable");
-                if (messages && m.awoken) Call(m, "OnDestroy");
+                if (messages && m.awoken && m.enabled) SendMessage(m, "OnDisable");
+                if (messages && m.awoken) SendMessage(m, "OnDestroy");
                 StopCoroutines(m, x => true);
                 CancelInvoke(m, null);
                 behaviours.Remove(m);

@@ -89,9 +89,8 @@ namespace UnityEngine
     public class CharacterController : Collider
     {
         public Vector3 center;
-        public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f;
+        public float radius = 0.5f, height = 2f;
         public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(2 * radius, height, 2 * radius));
 
         public CollisionFlags Move(Vector3 motion)
@@ -101,7 +100,6 @@ namespace UnityEngine
             float ground = t != null ? t.SampleHeight(p) + t.transform.position.y : 0f;
             isGrounded = p.y <= ground + 0.001f;
             if (isGrounded) p.y = ground;
-            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
             transform.position = p;
             return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
@@ -117,9 +115,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public RigidbodyConstraints constraints;
-        public bool isKinematic, useGravity = true, detectCollisions = true;
-        public float mass = 1f, drag, angularDrag = 0.05f;
-        public Vector3 velocity, angularVelocity;
+        public bool isKinematic;
     }
 
     public struct RaycastHit

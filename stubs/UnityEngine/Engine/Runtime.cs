@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
-        public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
 
@@ -125,38 +124,29 @@ namespace UnityEngine
         public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
         public Material[] materials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
         public float orthographicSize = 5f;
         public bool orthographic;
-        public Color backgroundColor;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public float depth;
         public float aspect = 16f / 9f;
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
     }
 
-    public class AudioListener : Behaviour { public static float volume { get; set; } = 1; }
+    public class AudioListener : Behaviour { }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
         public float pitch = 1f;
-        public bool loop, playOnAwake, mute;
         public bool isPlaying { get; private set; }
         public AudioClip lastPlayed { get; private set; }
         public void Play() { isPlaying = clip != null; lastPlayed = clip; }
@@ -181,7 +171,6 @@ namespace UnityEngine
         [NonSerialized] public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] public readonly List<string> triggers = new List<string>();
         public float speed = 1f;
-        public bool applyRootMotion;
         string state = "idle";
         // Unity's name hash: CRC-32 of the string.
         public static int StringToHash(string name)
@@ -198,7 +187,6 @@ namespace UnityEngine
         public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && (bool)v;
         public void SetFloat(string n, float v) => parameters[n] = v;
         public void SetFloat(string n, float v, float dampTime, float deltaTime) => parameters[n] = v;
-        public float GetFloat(string n) => parameters.TryGetValue(n, out object v) ? (float)v : 0f;
         public void SetTrigger(string n) { triggers.Add(n); parameters[n] = true; }
         public void ResetTrigger(string n) => parameters[n] = false;
         public void Play(string stateName) => state = stateName;
@@ -206,7 +194,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { stateName = state, normalizedTime = Time.time };
     }
 
-    public class Canvas : Behaviour { public int sortingOrder; public Camera worldCamera; }
+    public class Canvas : Behaviour { }
 
     // ---- yield instructions ----
     public class YieldInstruction { }

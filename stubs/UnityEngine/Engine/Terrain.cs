@@ -27,12 +27,6 @@ namespace UnityEngine
         public int alphamapWidth => alphamaps.GetLength(0);
         public int alphamapHeight => alphamaps.GetLength(1);
         public int alphamapLayers => alphamaps.GetLength(2);
-        public int alphamapResolution
-        {
-            get => alphamapWidth;
-            set => alphamaps = new float[value, value, alphamapLayers];
-        }
-        public void SetAlphamapLayers(int layers) => alphamaps = new float[alphamapWidth, alphamapHeight, layers];
         public int detailWidth { get; private set; }
         public int detailHeight { get; private set; }
         public void SetDetailResolution(int resolution, int resolutionPerPatch)
@@ -42,12 +36,6 @@ namespace UnityEngine
         }
 
         // heights[y, x] as the engine orders them.
-        public float[,] GetHeights(int x, int y, int w, int h)
-        {
-            var r = new float[h, w];
-            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j, i] = heights[y + j, x + i];
-            return r;
-        }
         public void SetHeights(int x, int y, float[,] values)
         {
             for (int j = 0; j < values.GetLength(0); j++) for (int i = 0; i < values.GetLength(1); i++) heights[y + j, x + i] = values[j, i];
@@ -104,16 +92,11 @@ namespace UnityEngine
     public class Terrain : Behaviour
     {
         public TerrainData terrainData;
-        public float detailObjectDistance = 80, treeDistance = 2000;
-        public bool drawTreesAndFoliage = true;
         public static Terrain activeTerrain => Object.FindObjectOfType<Terrain>();
-        public static Terrain[] activeTerrains => Object.FindObjectsOfType<Terrain>();
-        public Vector3 GetPosition() => transform.position;
         public float SampleHeight(Vector3 worldPosition)
         {
             Vector3 local = worldPosition - transform.position;
             return terrainData.GetInterpolatedHeight(local.x / terrainData.size.x, local.z / terrainData.size.z);
         }
-        public void Flush() { }
     }
 }
