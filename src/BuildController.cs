@@ -276,9 +276,9 @@ public class BuildController : MonoBehaviour
 			}
 		}
 		_craftableBuildableInfoUI.countHasAllResAgain(_toBuildObjectName);
-		// If the inventory still covers another copy, a new preview spawns at once; otherwise
-		// build mode closes.
-		if (_craftableBuildableInfoUI._hasAllRes.Count == _craftableBuildableInfoUI._resourcesForBuilding.Count)
+		// If the inventory still covers another copy, a new preview spawns at once (never a second
+		// quest building); otherwise build mode closes.
+		if (_craftableBuildableInfoUI._hasAllRes.Count == _craftableBuildableInfoUI._resourcesForBuilding.Count && !_toBuildObjectName.ToLower().Contains("taskpanel"))
 		{
 			buildObjectWithName(_toBuildObjectName);
 			NotificationController.Instance.showNotification("You can build more of this same object if you wish");

@@ -119,14 +119,14 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     }
 
     /// <summary>
-    /// An emptied pouch is destroyed. Contents are then saved before the slots are destroyed; in
+    /// The container whose screen closes is destroyed if it is an emptied pouch. Contents are then saved before the slots are destroyed; in
     /// reverse order nothing would be saved.
     /// </summary>
     private void OnDisable()
     {
-        if (_player != null && _player.GetComponent<PlayerControllerManager>()._pickupObject != null
-            && _player.GetComponent<PlayerControllerManager>()._pickupObject.GetComponent<ItemContainer>() != null
-            && _player.GetComponent<PlayerControllerManager>()._pickupObject.GetComponent<ItemContainer>()._isPouch)
+        if (_saveObjectData != null
+            && _saveObjectData.GetComponent<ItemContainer>() != null
+            && _saveObjectData.GetComponent<ItemContainer>()._isPouch)
         {
             bool destroyPouch = true;
             foreach (Transform tf in _slotsGOItemCont.transform)
@@ -138,7 +138,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
             }
             if (destroyPouch)
             {
-                Destroy(_player.GetComponent<PlayerControllerManager>()._pickupObject);
+                Destroy(_saveObjectData.gameObject);
             }
         }
         addObjectToItemContainer();

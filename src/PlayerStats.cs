@@ -47,8 +47,9 @@ public class PlayerStats : MonoBehaviour
         _charNameInventory.text = Game.current.character.characterName.ToUpper();
         _xpSliderInventory.maxValue = getXpToLevel();
         _xpSlider.maxValue = getXpToLevel();
-        // Equipping the saved armour adds its resistances onto the values already stored, so they
-        // are only right if they were stored without it.
+        // Equipping the saved armour adds its resistances, so the stored values, which already
+        // hold them, are cleared first.
+        Game.current.character._fireResistance = Game.current.character._coldResistance = Game.current.character._poisionResistance = 0;
         changeArmorTo(getInvItem(Game.current.character.armourName));
         if (!Game.current.character.armourName.Equals("armor_naked"))
         {

@@ -60,23 +60,24 @@ public class QuestController : MonoBehaviour {
         if(_questList.transform.childCount > 0) {
             foreach (Transform child in _questList.transform) {
                 QuestUIListItem questUIListItem = child.gameObject.GetComponent<QuestUIListItem>();
+                QuestItemData questItem = Game.current.questItems.Find(q => q._questIndex == questUIListItem._questIndex);
 
                 foreach(GameObject iObj in _possibleQuestItems) {
-                    if(iObj != null && iObj.GetComponent<InventoryItem>()._inventoryItemID.Equals(questUIListItem._questItem1)) {
+                    if(iObj != null && iObj.GetComponent<InventoryItem>()._inventoryItemID.Equals(questItem._questItem1)) {
                         setQuestItemOwnedValue(questUIListItem._questItem1Text, iObj.GetComponent<InventoryItem>(), questUIListItem._questItem1Req);
                         break;
                     }
                 }
 
                 foreach(GameObject iObj in _possibleQuestItems) {
-                    if(iObj != null && iObj.GetComponent<InventoryItem>()._inventoryItemID.Equals(questUIListItem._questItem2)) {
+                    if(iObj != null && iObj.GetComponent<InventoryItem>()._inventoryItemID.Equals(questItem._questItem2)) {
                         setQuestItemOwnedValue(questUIListItem._questItem2Text, iObj.GetComponent<InventoryItem>(), questUIListItem._questItem2Req);
                         break;
                     }
                 }
 
                 foreach(GameObject iObj in _possibleQuestItems) {
-                    if(iObj != null && iObj.GetComponent<InventoryItem>()._inventoryItemID.Equals(questUIListItem._questItem3)) {
+                    if(iObj != null && iObj.GetComponent<InventoryItem>()._inventoryItemID.Equals(questItem._questItem3)) {
                         setQuestItemOwnedValue(questUIListItem._questItem3Text, iObj.GetComponent<InventoryItem>(), questUIListItem._questItem3Req);
                         break;
                     }

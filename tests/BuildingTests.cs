@@ -139,8 +139,14 @@ public class BuildingTests
     [Fact]
     public void OnlyOneQuestBuildingAndCancelRemovesThePreview()
     {
-        Play.World("Home", Items(("biomass", 25), ("Iron", 1), ("Stone", 2)));
-        Game.current.questBuildingBuilt = true;
+        // Resources for two quest boards: the first is placed and build mode closes.
+        Play.World("Home", Items(("biomass", 45), ("Iron", 2), ("Stone", 2)));
+        Craft("Taskpanel_build");
+        Play.Click("Build");
+        Host.RunFrame();
+        Assert.Single(Placed("Taskpanel_build"));
+        Assert.Null(Spawned);
+        Assert.Null(Play.Go("BuildUI"));
         Craft("Taskpanel_build");
         Assert.Null(Spawned);
         Assert.Equal("Only one quest building allowed", Text("Text"));

@@ -110,6 +110,18 @@ public class PlayerTests
     }
 
     [Fact]
+    public void J14_TheWornArmoursResistancesStayTheSameOverReloads()
+    {
+        Play.World("Home");
+        Host.LoadScene("Home");
+        Host.LoadScene("Home");
+        Host.RunFrame();
+        Character c = Game.current.character;
+        Assert.Equal((5, 5, 5, "5"), (c._fireResistance, c._coldResistance, c._poisionResistance, Play.Find<PlayerStats>()._fireResistance.text));
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void J14_DeathScreenAtZeroHpFoodOrWaterAndReload()
     {
         foreach (string stat in new[] { "food", "water", "hp" })

@@ -235,6 +235,13 @@ public class ProductionTests
         Assert.True(Host.Click(Quests()[0]._completeQuest.gameObject));
         Host.RunFrame();
         Assert.Equal(("Not enough resources", gold, 2, 3), (Notice, Game.current.playerGold, Play.Count("Iron"), Quests().Length));
+
+        // Holding the items now, the reopened board counts them and the quest pays.
+        Play.Click("Close");
+        Game.current.inventoryItems.AddRange(Prefabs.QuestItems.SelectMany(p => Enumerable.Repeat(p.name, 15)));
+        OpenBoard();
+        Assert.DoesNotContain("<color=#ff0000>", Quests()[0]._questItem1Text.text);
+        Complete(Quests()[0]);
         Play.NoErrors();
     }
 }

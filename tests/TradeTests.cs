@@ -59,8 +59,14 @@ public class TradeTests
     public void APouchKeepsItsSavedItemsOverItsPresetAndIsDestroyedOnlyWhenClosedEmpty()
     {
         // The player stands on the first pouch (saved empty: it gets its preset); the second was saved holding stone.
-        GameObject[] pouches = Saved(new[] { ("Pouch", new Vector3(50, 0, 50), new string[0]), ("Pouch", new Vector3(53, 0, 50), new[] { "Stone" }) });
+        GameObject[] pouches = Saved(new[] { ("Pouch", new Vector3(50, 0, 50), new string[0]), ("Pouch", new Vector3(53, 0, 50), new[] { "Stone" }),
+            ("Chest_build", new Vector3(46, 0, 54), new[] { "Crystal" }) });
         Host.RunSeconds(0.1f);
+        // Emptying a chest leaves the full pouch the player stands on.
+        Open(pouches[2]);
+        Move(Item(Cargo, "Crystal"), PlayerSlots);
+        Close();
+        Assert.True(pouches[0] != null && pouches[2] != null);
         Open(pouches[1]);
         Assert.Equal("Stone 1", Shown(Cargo));
         Close();
@@ -73,7 +79,7 @@ public class TradeTests
         Move(Item(Cargo, "Iron"), PlayerSlots);
         Close();
         Assert.True(pouches[0] == null);
-        Assert.Equal(new[] { "biomass", "biomass", "biomass", "Iron" }, Game.current.inventoryItems);
+        Assert.Equal(new[] { "Crystal", "biomass", "biomass", "biomass", "Iron" }, Game.current.inventoryItems);
         Play.NoErrors();
     }
 
