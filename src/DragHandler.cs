@@ -65,10 +65,12 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
         itemSelected = true;
         transform.parent.GetComponent<Image>().color = _selectedColor;
 
-        // Only food, water and healing plants can be used; the use button is hidden for the rest.
+        // Only food, water and healing plants in the player's own slots can be used; the use
+        // button is hidden for the rest.
         PlayerInventory playerInventory = GameObject.Find("PlayerMax").GetComponent<PlayerControllerManager>()._playerInventory;
         InventoryItem inventoryItem = GetComponent<InventoryItem>();
-        if (inventoryItem._typeOfItem == "FOOD" || inventoryItem._typeOfItem == "WATER" || inventoryItem._typeOfItem == "HEALINGPLANT")
+        if (transform.parent.parent == playerInventory._slotsGO.transform
+            && (inventoryItem._typeOfItem == "FOOD" || inventoryItem._typeOfItem == "WATER" || inventoryItem._typeOfItem == "HEALINGPLANT"))
             playerInventory.setupUseButton(inventoryItem);
         else
             playerInventory._useItemButton.SetActive(false);

@@ -398,6 +398,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
                 Game.current.inventoryItems.Add(nameArr[0]);   
             }
         }
+        countInvItems();
     }
 
     /// <summary>

@@ -46,14 +46,15 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
     //gets removed whenever produce is taken out
     public void resetItemCount(bool shouldRemove)
     {
-        // Drops the first queued produce and reloads the timer from the item in the open info UI's
-        // produce slot, so that slot must hold a child.
+        // Drops the first queued produce and reloads the timer from the next queued item, if any.
         if (shouldRemove)
         {
             _saveObjHelper._toProduceItems.RemoveAt(0);
-            ProducableBuildingInfoUI interactUI = FindObjectOfType<ProducableBuildingInfoUI>();
-            _timeToFinishProduce = interactUI._produceSlot.transform.GetChild(0).GetComponent<InventoryItem>()._timeTofinishItem;
-            _saveObjHelper._plantTimer = _timeToFinishProduce;
+            if (_saveObjHelper._toProduceItems.Count > 0)
+            {
+                _timeToFinishProduce = GameplayResources.allInventoryGameObjects[_saveObjHelper._toProduceItems[0]].GetComponent<InventoryItem>()._timeTofinishItem;
+                _saveObjHelper._plantTimer = _timeToFinishProduce;
+            }
         }
 
         _canPickUpProduce = false;
@@ -114,6 +115,7 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
                 // 0.5*100*150 = 7500 s, and the tank is emptied.
                 float fluidIntakeSizeSecond = _saveObjHelper._fluidIntakeSize * 100 * 150;
                 _saveObjHelper._fluidIntakeSize = 0;
+                _liquidContainer.gameObject.transform.localScale = new Vector3(1, 0, 1);
                 _timeToFinishProduce -= fluidIntakeSizeSecond;
                 _saveObjHelper._plantTimer -= fluidIntakeSizeSecond;
 
@@ -138,7 +140,8 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
 
         
 
-        // Tank height shows the fill level. At zero the existing scale is left unchanged.
+        // Tank height shows the fill level. A tank with nothing saved keeps its starting level; one
+        // emptied while away was set empty above.
         if (_saveObjHelper._fluidIntakeSize != 0)
         {
             _liquidContainer.gameObject.transform.localScale = new Vector3(1, _saveObjHelper._fluidIntakeSize, 1);

@@ -34,12 +34,13 @@ public class ProductionTests
     [Fact]
     public void WorkshopMakesSteelFromItsIngredientsWithEnergyFedIn()
     {
-        Play.World("Home", new[] { "Iron", "Iron", "Stone" }.Concat(Enumerable.Repeat("biomass", 11)).ToArray());
+        Play.World("Home", new[] { "Iron", "Iron", "Stone" }.Concat(Enumerable.Repeat("biomass", 14)).ToArray());
         var ui = Open(Prefabs.Workshop, out var workshop);
         Assert.Equal(("Workshop", "50 %"), (ui._plantname.text, ui._producableEnergyPercent.text));
         Assert.Equal((" <color=#00b200>2 </color>/ 2", " <color=#00b200>1 </color>/ 1"), (Row(ui, "Steel")._resItem1Text.text, Row(ui, "Steel")._resItem2Text.text));
 
         Produce(ui, "Steel");
+        Produce(ui, "WaterBottle");
         Assert.Equal((0, 0), (Play.Count("Iron"), Play.Count("Stone")));
         Assert.Equal("Steel&Outtake", Item(ui._produceSlot).name);
         // Each biomass fed adds 5 % up to full; then the tank refuses.
@@ -56,8 +57,33 @@ public class ProductionTests
         Assert.True(Host.Click(Item(ui._produceSlot)));
         Host.RunFrame();
         Assert.Equal(1, Play.Count("Steel"));
+
+        // The bottle queued behind moves up and runs its own 20 s; a click takes it like the steel.
+        Assert.Equal("WaterBottle&Outtake", Item(ui._produceSlot).name);
+        Assert.InRange(workshop._timeToFinishProduce, 19.9f, 20f);
+        Host.RunSeconds(20.1f);
+        Assert.True(Host.Click(Item(ui._produceSlot)));
+        Host.RunFrame();
+        Assert.Equal(1, Play.Count("WaterBottle"));
         Assert.Null(Item(ui._produceSlot));
         Assert.Empty(workshop._saveObjHelper._toProduceItems);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void AFinishedItemIsRefusedWithoutRoomInTheInventory()
+    {
+        // 19 full stacks of crystal: the steel takes the 20th slot, the bottle then finds no room.
+        Play.World("Home", Enumerable.Repeat("Crystal", 190).Concat(new[] { "Iron", "Iron", "Stone", "biomass", "biomass", "biomass" }).ToArray());
+        var ui = Open(Prefabs.Workshop, out _);
+        Produce(ui, "Steel");
+        Produce(ui, "WaterBottle");
+        Host.RunSeconds(30.5f);
+        Assert.True(Host.Click(Item(ui._produceSlot)));
+        Host.RunSeconds(20.5f);
+        Assert.True(Host.Click(Item(ui._produceSlot)));
+        Host.RunFrame();
+        Assert.Equal((1, 0, MainMenuTests.En["inventory.full.label"]), (Play.Count("Steel"), Play.Count("WaterBottle"), Notice));
         Play.NoErrors();
     }
 
@@ -108,24 +134,14 @@ public class ProductionTests
     [Fact]
     public void TimeAwayCountsOnLoadAndTheTankDrainsEvery300Seconds()
     {
-        Play.World("Home", "Iron", "Iron", "Iron", "Iron", "Stone", "Stone");
+        Play.World("Home", Enumerable.Repeat("Iron", 6).Concat(Enumerable.Repeat("Stone", 3)).ToArray());
         var ui = Open(Prefabs.Workshop, out _);
         Produce(ui, "Steel");
         Assert.True(Host.RunUntil(() => Host.Logs.Contains("Saving"), 11));
         // The player left an hour ago: 3600 s of work, 12 % of the tank.
-        DateTime away = DateTime.Now.AddHours(-1);
-        Game.current.systemDateTimeScene["Home"] = new SystemDateTimeScene { logOffSystemTimeYear = away.Year, logOffSystemTimeMonth = away.Month,
-            logOffSystemTimeDay = away.Day, logOffSystemTimeHour = away.Hour, logOffSystemTimeMinute = away.Minute, logOffSystemTimeSecond = away.Second };
-        SaveLoad.Save();
-        Host.LoadScene("Home");
-        Host.RunFrame();
-
-        var workshop = Play.Find<ProducableBuilding>();
+        var workshop = AwayAndBack(TimeSpan.FromHours(1), out ui);
         Assert.Equal(0.38f, workshop._liquidContainer.transform.localScale.y, 3);
         Assert.True(workshop._produceFloatingIcon.gameObject.activeSelf);
-        Assert.True(Host.Click(workshop.gameObject));
-        Host.RunFrame();
-        ui = Play.Find<ProducableBuildingInfoUI>();
         Assert.True(Host.Click(Item(ui._produceSlot)));
         Host.RunFrame();
         Assert.Equal(1, Play.Count("Steel"));
@@ -136,7 +152,33 @@ public class ProductionTests
         Assert.Equal(0.38f, workshop._liquidContainer.transform.localScale.y, 3);
         Host.RunSeconds(2 / 20f);
         Assert.Equal(0.37f, workshop._liquidContainer.transform.localScale.y, 3);
+
+        // Ten days away empty the tank: it shows empty and the next item waits for energy.
+        Time.timeScale = 1;
+        Play.Find<AutoSave>().saveGame();
+        workshop = AwayAndBack(TimeSpan.FromDays(10), out ui);
+        Assert.Equal(0f, workshop._liquidContainer.transform.localScale.y);
+        Assert.True(Host.Click(Item(ui._produceSlot)));
+        Produce(ui, "Steel");
+        Host.RunSeconds(31);
+        Assert.Equal((2, 30f), (Play.Count("Steel"), workshop._timeToFinishProduce));
         Play.NoErrors();
+    }
+
+    /// <summary>Saves the player as logged off that long ago, reloads Home and opens the workshop.</summary>
+    static ProducableBuilding AwayAndBack(TimeSpan time, out ProducableBuildingInfoUI ui)
+    {
+        DateTime away = DateTime.Now - time;
+        Game.current.systemDateTimeScene["Home"] = new SystemDateTimeScene { logOffSystemTimeYear = away.Year, logOffSystemTimeMonth = away.Month,
+            logOffSystemTimeDay = away.Day, logOffSystemTimeHour = away.Hour, logOffSystemTimeMinute = away.Minute, logOffSystemTimeSecond = away.Second };
+        SaveLoad.Save();
+        Host.LoadScene("Home");
+        Host.RunFrame();
+        var workshop = Play.Find<ProducableBuilding>();
+        Assert.True(Host.Click(workshop.gameObject));
+        Host.RunFrame();
+        ui = Play.Find<ProducableBuildingInfoUI>();
+        return workshop;
     }
 
     [Fact]
