@@ -72,7 +72,7 @@ public class ButtonUI : MonoBehaviour
 
     public void selectSlot()
     {
-        InteractMenuController.instance._itemShopUI.GetComponentInChildren<ItemShopController>().selectSlotWithItemName(purchsableObjectName);
+        InteractMenuController.instance._itemShopUI.GetComponentInChildren<ItemShopController>(true).selectSlotWithItemName(purchsableObjectName);
     }
 
     public void showInforForObj()

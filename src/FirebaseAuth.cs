@@ -448,6 +448,11 @@ public class FirebaseAuth : MonoBehaviour
                 else
                 {
                     _usersUI.SetActive(true);
+                    // The players fetched before a scene change get their rows again.
+                    if (userList.transform.childCount == 0)
+                    {
+                        createNewGo(ss);
+                    }
                 }
             }
         }
@@ -501,7 +506,7 @@ public class FirebaseAuth : MonoBehaviour
     {
         if (_user != null && itemList.transform.childCount < 3 && _user.IsEmailVerified)
         {
-            if (!string.IsNullOrEmpty(_valueForSale.text) && _toSaleSlot.transform.GetChild(0) != null)
+            if (!string.IsNullOrEmpty(_valueForSale.text) && _toSaleSlot.transform.childCount > 0)
             {
                 if (int.Parse(_valueForSale.text) > 1000)
                 {
@@ -684,6 +689,8 @@ public class FirebaseAuth : MonoBehaviour
                         {
                             buyItem(itema);
                             Game.current.playerGold -= itema.itemSell;
+                            // AutoSave skips the visited scene, so the purchase is saved here.
+                            SaveLoad.Save();
                             Destroy(item);
                         }
                         else

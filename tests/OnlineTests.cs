@@ -101,9 +101,21 @@ public class OnlineTests
         Phone("Zoe");
         Account("zoe@mail", "secret", true);
         Play.Click("Players");
-        Host.RunFrame();
+        Host.RunSeconds(0.1f);
         Assert.True(Host.Click(Fb.userList.GetComponentsInChildren<ButtonUI>().Single(b => b.buttonName == "Max").gameObject));
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MultiplayerScene" && Play.Find<ProducableBuilding>() != null, 2));
+    }
+
+    // Options, Menu, yes, then the home planet on the world map.
+    static void GoHome()
+    {
+        Play.Click("Options_Button");
+        Play.Click("Menu");
+        Play.Click("Yes");
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 5));
+        Play.Click("Planet_Home");
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 10));
+        Host.RunFrame();
     }
 
     [Fact]
@@ -116,6 +128,12 @@ public class OnlineTests
         Assert.Equal("Enviroment", workshop.transform.parent.name);
         Assert.False(workshop._interactable);
         Assert.False(Fb._loadingUI.activeSelf);
+
+        // Back home, the players fetched before are listed again.
+        GoHome();
+        Play.Click("Players");
+        Host.RunFrame();
+        Assert.Contains("Max", Fb.userList.GetComponentsInChildren<ButtonUI>().Select(b => b.buttonName));
         Play.NoErrors();
     }
 
@@ -134,6 +152,8 @@ public class OnlineTests
         string maxPhone = Seller();
         Play.Click("MultiplayerShop");
         Host.RunFrame();
+        Sell("none", 0, "40");    // nothing in the sale slot: nothing listed
+        Assert.Equal(0, Fb.itemList.transform.childCount);
         Sell("Iron", 5, "1001");
         Assert.Equal(En("value.must.lower.then"), Note);
         Sell("none", 0, "40");    // the Iron still in the sale slot
@@ -156,6 +176,9 @@ public class OnlineTests
         Assert.Equal(gold - 40, Game.current.playerGold);
         Assert.Equal(5, Play.Count("Iron"));
         Assert.Equal(money, Game.current.spaceMoney);
+        Play.Click("Close");
+        GoHome();    // the purchase was saved
+        Assert.Equal((gold - 40, 5), (Game.current.playerGold, Play.Count("Iron")));
 
         // Back on Max's phone: 40 gold to pick up, his space money his own, the item gone from his shop.
         Phone("Max", maxPhone);
