@@ -88,6 +88,7 @@ public static partial class Scenes
         MenuText("Title", worldMap, "world.map.label");
         Build.Button("Planet_Home", worldMap, () => map.loadLevel("Home"));
         Build.Button("Planet_Two", worldMap, map.moveToPlanettTwo);
+        Build.Button("Tutorial", worldMap, () => map.loadLevel("Tutorial"), "Tutorial");
         MenuButton("Back", worldMap, map.toMenu, "back.name.label");
 
         // Character select: the name field (read by both CharCreate and loadFirstLevel) and armours.

@@ -3,6 +3,7 @@
 using CnControls;
 using DigitalRubyShared;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -316,7 +317,7 @@ public static partial class Scenes
         firebase._backToLogin = Build.Button("BackToLogin", firebase._loginUI, () => firebase.goBackToLogin(), "Back").gameObject;
         firebase._confirmButton.SetActive(false);
         firebase._backToLogin.SetActive(false);
-        Build.Button("Players", movement, () => firebase.setUsersUIActive(), "Players");
+        GameObject playersButton = Build.Button("Players", movement, () => firebase.setUsersUIActive(), "Players").gameObject;
         firebase._usersUI = Build.Panel("UsersUI", onlineUi, false);
         firebase.userList = Build.Ui("UserList", firebase._usersUI);
         firebase._userButton = UiPrefabs.ButtonUi("UserButton");
@@ -344,10 +345,21 @@ public static partial class Scenes
         IAPController iap = iapUi.AddComponent<IAPController>();
         iap._gold = Build.Text("Gold", iapUi);
         iap._spaceBucks = Build.Text("SpaceBucks", iapUi);
-        Build.Button("IAP_Button", movement, () => game.openCloseIAPUI(), "Space bucks");
+        // The store's buttons, one per product the controller credits.
+        for (int i = 1; i <= 5; i++)
+        {
+            IAPButton buy = Build.Button("spacebucks." + i, iapUi, null, "Space bucks " + i).gameObject.AddComponent<IAPButton>();
+            buy.productId = "spacebucks." + i;
+            buy.onPurchaseComplete.AddListener(iap.Fulfill);
+            buy.onPurchaseFailed.AddListener(iap.purchaseFailed);
+        }
+        GameObject iapButton = Build.Button("IAP_Button", movement, () => game.openCloseIAPUI(), "Space bucks").gameObject;
         GameObject optionsUi = Build.Panel("OptionsUI", canvas, false);
         Build.Button("Menu", optionsUi, () => game.goBackToMenu(), "Menu");
-        Build.Button("WorldMap", optionsUi, () => game.goBackToMenuWorldMap(), "World map");
+        GameObject worldMapButton = Build.Button("WorldMap", optionsUi, () => game.goBackToMenuWorldMap(), "World map").gameObject;
+        // Travel on to the next of the six planets, with the game's dialog.
+        int planet = System.Array.IndexOf(Worlds, sceneName);
+        if (planet < 6) Build.Button("NextPlanet", optionsUi, () => game.goToLevel(Worlds[(planet + 1) % 6]), Worlds[(planet + 1) % 6]);
         Build.Button("ResetPassword", optionsUi, () => firebase.resetPassword(), "Reset password");
 
         // Saving.
@@ -385,7 +397,9 @@ public static partial class Scenes
         menu.inventoryUI = inventoryUi;
         menu.playerStatsUI = statsUi;
         menu.craftableObjectUI = craftableUi;
-        menu._deleteItemButton = Build.Button("DeleteObject", playerInventoryUi, () => menu.destoryCurrentObj(), "Remove").gameObject;
+        // On the canvas: the item shop's screen shows without the inventory screen.
+        menu._deleteItemButton = Build.Button("DeleteObject", canvas, () => menu.destoryCurrentObj(), "Remove").gameObject;
+        menu._deleteItemButton.SetActive(false);
         menu._dialogPrefab = dialog;
         menu._shipShopInfo = shipShopInfo;
         menu._firebaseAuth = firebase;
@@ -412,11 +426,38 @@ public static partial class Scenes
             tutScreen.tag = "TutScreen";
             tutorial._firstScreenInfo = tutScreen;
             tutorial._shortQuest = Build.Panel("ShortQuest", canvas);
-            tutorial._toWorldMap = Build.Button("ToWorldMap", movement).gameObject;
+            tutorial._toWorldMap = worldMapButton;
             tutorial._save1 = saveButton;
             tutorial._save2 = deleteSavesButton;
-            tutorial._online = Build.Button("Online", movement).gameObject;
-            tutorial._currencie = Build.Button("Currency", movement).gameObject;
+            tutorial._online = playersButton;
+            tutorial._currencie = iapButton;
+        }
+
+        // The level's own objects: pick-ups to gather; in Home an enemy on its path, a door and a
+        // portal to Snow; in Snow the map's exit.
+        if (sceneName == "MultiplayerScene") return;
+        Prefabs.Place(Prefabs.Iron, env.transform, new Vector3(80, 0, 30), "iron_1");
+        Prefabs.Place(Prefabs.Iron, env.transform, new Vector3(83, 0, 32), "iron_2");
+        Prefabs.Place(Prefabs.Crystal, env.transform, new Vector3(86, 0, 28), "crystal_1");
+        if (sceneName == "Home")
+        {
+            GameObject path = Build.Go("EnemyPath");
+            Build.Go("Point", path).transform.position = new Vector3(120, 0, 90);
+            Build.Go("Point", path).transform.position = new Vector3(120, 0, 110);
+            path.AddComponent<Waypoints>().pointsEditor = new Transform[2];
+            Prefabs.Place(Prefabs.Enemy, null, new Vector3(120, 0, 90)).GetComponent<WanderingAI>()._waypoints = path.GetComponent<Waypoints>();
+            Prefabs.Place(Prefabs.Door, null, new Vector3(80, 0, 80));
+            PortalController portal = Build.Go<PortalController>("Portal");
+            portal.transform.position = new Vector3(30, 0, 80);
+            Build.Box(portal.gameObject, new Vector3(2, 3, 2), true);
+            portal._sceneToLoad = "Snow";
+            portal._dialogPrefab = dialog;
+        }
+        if (sceneName == "Snow")
+        {
+            MapExit exit = Build.Go<MapExit>("MapExit");
+            exit.transform.position = new Vector3(20, 0, 20);
+            Build.Box(exit.gameObject, new Vector3(4, 3, 4), true);
         }
     }
 }

@@ -232,6 +232,16 @@ public class BuildingTests
         Assert.Null(Play.Find<DialogController>());
         Assert.Null(Play.Go("PlayerInventoryUI"));
         Assert.NotNull(Play.Go("Movement"));
+
+        // The item shop's screen shows without the inventory screen, and its remove button with it.
+        GameObject shop = Prefabs.Place(Prefabs.ItemShop, Play.Go("Enviroment").transform, new Vector3(60, 0, 50));
+        Host.RunFrame();
+        Assert.True(Host.Click(shop));
+        Play.Click("DeleteObject");
+        Assert.True(Host.Click(Play.Find<DialogController>()._yesButton.gameObject));
+        Host.RunFrame();
+        Assert.True(shop == null);
+        Assert.Null(Play.Go("DeleteObject"));
         Play.NoErrors();
     }
 }

@@ -86,13 +86,17 @@ public class CombatTests
     [Fact]
     public void AnEnemyWalksIntoRangeShootsThePlayerAndDiesFromHisBolts()
     {
+        // Home's enemy walks its path from z 90 to 110; the player waits beside it.
         Play.World();
-        WanderingAI enemy = Enemy(new Vector3(50, 0, 62), new Vector3(50, 0, 60), new Vector3(50, 0, 54));
+        WanderingAI enemy = Play.Find<WanderingAI>();
+        Transform player = Play.Go("PlayerMax").transform;
+        player.position = new Vector3(124, 0, 110);
         Host.RunSeconds(1);
-        Assert.Equal(60f, enemy.transform.position.z, 1);
+        Assert.Equal(92f, enemy.transform.position.z, 1);
         Assert.Equal("WALKING", enemy._stance);
-        Assert.True(Host.RunUntil(() => enemy._stance == "ATTACKING", 3));
-        Assert.Equal(56f, enemy.transform.position.z, 1);
+        Assert.True(Host.RunUntil(() => enemy._stance == "ATTACKING", 10));
+        float z = enemy.transform.position.z;
+        Assert.InRange(Vector3.Distance(enemy.transform.position, player.position), 5.9f, 6f);
         Assert.True(enemy.GetComponent<Animator>().GetBool("isIdle"));
         Assert.True(Host.RunUntil(() => Game.current.character.characterHP == 90, 2));
 
@@ -102,7 +106,7 @@ public class CombatTests
         int hp = Game.current.character.characterHP;
         Host.RunSeconds(8);
         Assert.Equal(hp, Game.current.character.characterHP);
-        Assert.Equal(56f, enemy.transform.position.z, 1);
+        Assert.Equal(z, enemy.transform.position.z);
         Assert.Equal(0, Bolts());
         Play.NoErrors();
     }

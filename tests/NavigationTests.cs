@@ -58,11 +58,10 @@ public class NavigationTests
         Play.NoErrors();
     }
 
-    // A trigger of the level design put where the player stands (portals and exits are not in Home).
-    static void PutAtPlayer(GameObject trigger)
+    // The player steps into a trigger of the level (Home's portal, Snow's map exit).
+    static void Enter(string trigger)
     {
-        if (trigger.GetComponent<BoxCollider>() == null) Build.Box(trigger, new Vector3(2, 2, 2), true);
-        trigger.transform.position = Play.Go("PlayerMax").transform.position;
+        Play.Go("PlayerMax").transform.position = Play.Go(trigger).transform.position;
         Host.RunFrame();
     }
 
@@ -76,24 +75,27 @@ public class NavigationTests
     }
 
     [Fact]
-    public void PortalAsksAndGoesOnLeavingClosesItAndGoToLevelSavesBeforeItsDialog()
+    public void NextPlanetSavesBeforeItsDialogAndThePortalAsksAndLeavingClosesIt()
     {
         Play.World("Home", "Iron");
-        GameController game = Play.Find<GameController>();
-        Host.Run(() => game.goToLevel("Snow"));
+        Play.Click("Options_Button");
+        Play.Click("NextPlanet");
         Assert.Equal("Home", MainMenuTests.Saved().character.scene);
         Assert.True(Host.Click(Dialog._noButton.gameObject));
         Host.RunFrame();
         Assert.Null(Dialog);
+        Play.Click("NextPlanet");
+        YesAndLoad("Home_Two");
 
-        PortalController portal = Build.Go<PortalController>("Portal");
-        portal._sceneToLoad = "Snow";
-        portal._dialogPrefab = game._dialogPrefab;
-        PutAtPlayer(portal.gameObject);
+        // Home's portal to Snow.
+        Play.World("Home", "Iron");
+        Play.Click("Options_Button");
+        Play.Click("Save");
+        Enter("Portal");
         Assert.Equal("Enter the portal?", Dialog._title.text);
         Walk();
         Assert.Null(Dialog);
-        PutAtPlayer(portal.gameObject);
+        Enter("Portal");
         YesAndLoad("Snow");
         Play.NoErrors();
     }
@@ -101,18 +103,17 @@ public class NavigationTests
     [Fact]
     public void MapExitCountsDownUnlessThePlayerLeavesAndSpawnerCreatesPlayerMax()
     {
-        Play.World("Home");
-        GameObject exit = Build.Go<MapExit>("MapExit").gameObject;
-        PutAtPlayer(exit);
+        Play.World("Snow");
+        Enter("MapExit");
         Assert.Equal("Exiting map in 5...", NotificationController.Instance._notificationText.text);
         Host.RunSeconds(2.5f);
         Assert.Equal("Exiting map in 3...", NotificationController.Instance._notificationText.text);
         Walk();
         Host.RunSeconds(4);
-        Assert.Equal("Home", Scene);
-        PutAtPlayer(exit);
+        Assert.Equal("Snow", Scene);
+        Enter("MapExit");
         Host.RunSeconds(4.9f);
-        Assert.Equal("Home", Scene);
+        Assert.Equal("Snow", Scene);
         Host.RunSeconds(0.2f);
         Assert.Equal("MainMenu", Scene);
         Play.NoErrors();

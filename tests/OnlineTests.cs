@@ -207,16 +207,23 @@ public class OnlineTests
         Play.Click("IAP_Button");
         Assert.True(iapUi.activeSelf);
 
+        // The store answers every purchase unpaid; a receipt it refuses credits nothing.
         IAPController iap = iapUi.GetComponent<IAPController>();
         int money = Game.current.spaceMoney;
+        Host.RunFrame();
+        Play.Click("spacebucks.1");
+        Assert.Equal(En("purchase.failed") + " : PaymentDeclined", Note);
         Host.Run(() => iap.Fulfill(new Product("spacebucks.5", "spacebucks.5")));
         Assert.Equal(money, Game.current.spaceMoney);
+        // Completed by the test: each store button credits its product through the controller.
         CrossPlatformValidator.AcceptReceiptsForTests(true);
-        foreach (var (id, bucks) in new[] { ("spacebucks.1", 200), ("spacebucks.2", 700), ("spacebucks.3", 1700), ("spacebucks.4", 5200), ("spacebucks.5", 13000), ("gold.1", 0) })
+        foreach (var (id, bucks) in new[] { ("spacebucks.1", 200), ("spacebucks.2", 700), ("spacebucks.3", 1700), ("spacebucks.4", 5200), ("spacebucks.5", 13000) })
         {
-            Host.Run(() => iap.Fulfill(new Product(id, id)));
+            Host.Run(() => Play.Go(id).GetComponent<IAPButton>().onPurchaseComplete.Invoke(new Product(id, id)));
             Assert.Equal(money += bucks, Game.current.spaceMoney);
         }
+        Host.Run(() => iap.Fulfill(new Product("gold.1", "gold.1")));
+        Assert.Equal(money, Game.current.spaceMoney);
         Assert.Equal((long)money, Db("user-gold/" + Uid + "/spaceMoney"));
 
         Host.Run(() => iap.purchaseFailed(new Product("spacebucks.1", ""), PurchaseFailureReason.UserCancelled));

@@ -27,8 +27,10 @@ public class PlayerTests
     [Fact]
     public void J11_WalkingIntoAPickUpSelectsItAndTheButtonPicksItUp()
     {
+        // The level's own pick-ups: Iron and Crystal.
         Play.World("Home", "Iron");
-        GameObject iron = Place(Prefabs.Iron, new Vector3(55, 0, 55), "iron_1");
+        Transform env = Play.Go("Enviroment").transform;
+        GameObject iron = env.Find("Iron").gameObject, crystal = env.Find("Crystal").gameObject;
         Image button = Play.Go("PickUp_Button").GetComponent<Image>();
         Assert.False(button.enabled);
         Player.transform.position = iron.transform.position;
@@ -43,6 +45,8 @@ public class PlayerTests
         Assert.Equal((false, true, false), (iron.activeSelf, iron.GetComponent<SaveObjectHelper>().wasHarvested, button.enabled));
         Host.RunSeconds(2);
         Assert.False(PickUpUi._itemPickUpPanel.activeSelf);
+        WalkAndPickUp(crystal);
+        Assert.Equal((1, false, true), (Play.Count("Crystal"), crystal.activeSelf, crystal.GetComponent<SaveObjectHelper>().wasHarvested));
         Play.NoErrors();
     }
 

@@ -11,18 +11,13 @@ public class SaveTests
 {
     static Transform Env => GameObject.Find("Enviroment").transform;
     static GameObject Child(string name) => Env.Cast<Transform>().Select(t => t.gameObject).Single(g => g.name == name);
+    static GameObject Pickup(string id) => Env.Cast<Transform>().Select(t => t.gameObject).Single(g => g.GetComponent<ItemID>() != null && g.GetComponent<ItemID>().itemID == id);
 
-    // Starts Home as after a restart on the save folder given (a new game when none). The level
-    // holds an Iron pickup beside the player's start, with its own ItemID.
+    // Starts Home as after a restart on the save folder given (a new game when none).
     static string Home(string path = null)
     {
         bool fresh = path == null;
         path = Play.Restart(path);
-        Host.RegisterScene("Home", () =>
-        {
-            Scenes.World("Home");
-            Prefabs.Place(Prefabs.Iron, Env, new Vector3(50.5f, 0, 50), "home_iron");
-        });
         if (fresh)
         {
             Game.current = new Game { language = "en", isLanguageSet = true };
@@ -42,7 +37,7 @@ public class SaveTests
     }
 
     // A game of Home saved by AutoSave: two chests, one with items and a name, a workshop making
-    // Steel, a tomato growing in a planter, the Iron pickup taken.
+    // Steel, a tomato growing in a planter, the level's first Iron pickup taken.
     static string PlayedAndSaved()
     {
         string path = Home();
@@ -59,6 +54,8 @@ public class SaveTests
             planter._saveObjHelper._toProduceItems.Add("seed_tomato");
             planter.spawnPlantOfType(Prefabs.SeedTomato.GetComponent<InventoryItem>());
         });
+        Play.Go("PlayerMax").transform.position = Pickup("iron_1").transform.position;
+        Host.RunFrame();
         Assert.Equal("Iron", Play.Find<PlayerControllerManager>()._pickupObject.name);
         Play.Click("PickUp_Button");
         Assert.Equal(1, Play.Count("Iron"));
@@ -76,8 +73,8 @@ public class SaveTests
         Game saved = MainMenuTests.Saved();
         Assert.Equal("Home", saved.character.scene);
         Assert.Equal(DateTime.Now.Day, saved.systemDateTimeScene["Home"].logOffSystemTimeDay);
-        Assert.True(saved.sceneObjects["home_iron"].wasHarvested);
-        Assert.Equal(6, saved.sceneObjects.Count);
+        Assert.True(saved.sceneObjects["iron_1"].wasHarvested);
+        Assert.Equal(8, saved.sceneObjects.Count);
 
         Home(path);
         GameObject chest = Env.Cast<Transform>().Single(t => t.position == new Vector3(44, 0, 44)).gameObject;
@@ -92,11 +89,11 @@ public class SaveTests
         Assert.Equal(Child("Plant_tomato(Clone)"), planter._currentPlant);
         Assert.Equal("seed_tomato", planter._currentPlant.GetComponent<Plant>()._produceID);
         Assert.InRange(planter._timeToFinishProduce, 48, 51);
-        Assert.False(Child("Iron").activeSelf);
+        Assert.False(Pickup("iron_1").activeSelf);
         Assert.True(Game.current.minusElapsedTime <= 2);
         // Saved again the same day, the pickup stays taken.
         Host.RunSeconds(10.1f);
-        Assert.True(MainMenuTests.Saved().sceneObjects["home_iron"].wasHarvested);
+        Assert.True(MainMenuTests.Saved().sceneObjects["iron_1"].wasHarvested);
         Play.NoErrors();
     }
 
@@ -115,7 +112,7 @@ public class SaveTests
 
         Home(path);
         Assert.InRange(Game.current.minusElapsedTime, 93784 - 2, 93784 + 2);
-        GameObject iron = Child("Iron");
+        GameObject iron = Pickup("iron_1");
         Assert.True(iron.activeSelf);
         Assert.False(iron.GetComponent<SaveObjectHelper>().wasHarvested);
         Play.NoErrors();
@@ -129,13 +126,14 @@ public class SaveTests
         Built(Prefabs.Chest, new Vector3(44, 0, 44));
         Host.RunSeconds(10.1f);
         Game saved = MainMenuTests.Saved();
-        Assert.Equal(("Snow", 1, 0), (saved.character.scene, saved.sceneObjectsSnow.Count, saved.sceneObjects.Count));
+        static int Chests(System.Collections.Generic.Dictionary<string, SaveObjectData> d) => d.Values.Count(o => o.name.StartsWith("Chest"));
+        Assert.Equal(("Snow", 1, 0), (saved.character.scene, Chests(saved.sceneObjectsSnow), saved.sceneObjects.Count));
         Built(Prefabs.Chest, new Vector3(41, 0, 44));
         Time.timeScale = 20;    // 0.4 s a frame
         Host.RunSeconds(298 / 20f);
-        Assert.Single(MainMenuTests.Saved().sceneObjectsSnow);
+        Assert.Equal(1, Chests(MainMenuTests.Saved().sceneObjectsSnow));
         Host.RunSeconds(4 / 20f);
-        Assert.Equal(2, MainMenuTests.Saved().sceneObjectsSnow.Count);
+        Assert.Equal(2, Chests(MainMenuTests.Saved().sceneObjectsSnow));
 
         Home(path);
         Assert.DoesNotContain(Env.Cast<Transform>(), t => t.name.StartsWith("Chest"));

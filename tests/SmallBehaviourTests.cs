@@ -136,13 +136,14 @@ public class SmallBehaviourTests
     [Fact]
     public void DoorOpensWhenThePlayerEntersAndClosesWhenHeLeaves()
     {
+        // Home's door.
         Play.World("Home");
-        GameObject door = null;
-        Host.Run(() => door = UnityEngine.Object.Instantiate(Prefabs.Door, Play.Go("PlayerMax").transform.position, Quaternion.identity));
+        GameObject door = Play.Go("Door"), player = Play.Go("PlayerMax");
+        player.transform.position = door.transform.position;
         Host.RunFrame();
         Assert.Equal(new[] { "openDoor" }, door.GetComponent<Animator>().triggers);
         Assert.Same(Prefabs.Door.GetComponent<DoorOpen>()._openDoor, door.GetComponent<AudioSource>().lastPlayed);
-        door.transform.position += new Vector3(10, 0, 0);
+        player.transform.position += new Vector3(10, 0, 0);
         Host.RunFrame();
         Assert.Equal(new[] { "openDoor", "doorClose" }, door.GetComponent<Animator>().triggers);
         Play.NoErrors();

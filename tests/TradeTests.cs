@@ -16,7 +16,7 @@ public class TradeTests
         SaveLoad.Save();
         Host.LoadScene("Home");
         Host.RunFrame();
-        return Play.Go("Enviroment").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
+        return Play.Go("Enviroment").transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.GetComponent<ItemID>() == null).ToArray();    // not the level's pick-ups
     }
 
     static Transform Cargo => Play.Find<ItemContainerUI>()._slotsGOItemCont.transform;

@@ -8,10 +8,14 @@ public class TutorialTests
     [Fact]
     public void TutorialHidesMenuButtonsGrantsResourcesAndHidesItsScreenWhenTheInventoryOpens()
     {
-        Play.World("Tutorial");
+        // In from the main menu's world map.
+        Play.World("MainMenu");
+        Play.Click("Tutorial");
+        Assert.True(Host.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Tutorial", 5));
+        Host.RunFrame();
         TutorialController tutorial = Play.Find<TutorialController>();
-        Assert.All(new[] { tutorial._save1, tutorial._save2, tutorial._online, tutorial._currencie, tutorial._toWorldMap },
-            b => Assert.False(b.activeSelf, b.name));
+        Assert.Equal(new[] { "Save", "DeleteSaves", "Players", "IAP_Button", "WorldMap" },
+            new[] { tutorial._save1, tutorial._save2, tutorial._online, tutorial._currencie, tutorial._toWorldMap }.Where(b => !b.activeSelf).Select(b => b.name));
         Assert.Equal(45, Play.Count("biomass"));
         Assert.Equal(4, Play.Count("Iron"));
         Assert.True(tutorial._firstScreenInfo.activeSelf);

@@ -1,8 +1,10 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, UnityEngine.Purchasing.Security) and its
-// generated GooglePlayTangle/AppleTangle. A billing stand-in that answers unpaid: the validator
-// refuses every receipt unless a test calls CrossPlatformValidator.AcceptReceiptsForTests(true).
-// The store keys are not here: the tangles return empty data.
+// generated GooglePlayTangle/AppleTangle. A billing stand-in that answers unpaid: the store button
+// reports every purchase failed (PaymentDeclined), and the validator refuses every receipt unless
+// a test calls CrossPlatformValidator.AcceptReceiptsForTests(true). The store keys are not here:
+// the tangles return empty data.
 using System;
+using UnityEngine.Events;
 
 namespace UnityEngine.Purchasing
 {
@@ -20,10 +22,27 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        // Stand-in extra: lets a test make a product.
+        // Stand-in extra: lets the store button or a test make a product.
         public Product(string id, string receipt) { definition = new ProductDefinition(id); this.receipt = receipt; }
         public ProductDefinition definition { get; private set; }
         public string receipt { get; private set; }
+    }
+
+    // The store's purchase button: a click on its Button buys productId. The store answers unpaid,
+    // so onPurchaseFailed gets PaymentDeclined; only a test's own call invokes onPurchaseComplete.
+    public class IAPButton : MonoBehaviour
+    {
+        [Serializable] public class OnPurchaseCompletedEvent : UnityEvent<Product> { }
+        [Serializable] public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason> { }
+
+        public string productId;
+        public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
+        public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
+
+        void Start()
+        {
+            GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => onPurchaseFailed.Invoke(new Product(productId, ""), PurchaseFailureReason.PaymentDeclined));
+        }
     }
 }
 
