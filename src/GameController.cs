@@ -119,10 +119,16 @@ public class GameController : MonoBehaviour {
 
     IEnumerator ShowAdWhenReady()
     {
-        // Checks once per frame and waits with no time limit, so the menu load depends on the
-        // "video" placement becoming ready.
+        // Checks once per frame; if the "video" placement is not ready within 10 s (offline, no
+        // ad), it counts as a failed ad, which still loads the menu.
+        float giveUpTime = Time.time + 10f;
         while (!Advertisement.IsReady("video"))
         {
+            if (Time.time > giveUpTime)
+            {
+                HandleShowResult(ShowResult.Failed);
+                yield break;
+            }
             yield return null;
         }
 

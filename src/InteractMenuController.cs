@@ -80,8 +80,8 @@ public class InteractMenuController : MonoBehaviour
     {
         closeMovementUI();
         interactingObject = interactableObject;
-        _deleteItemButton.SetActive(true);
         showPlayerInventoryUI();
+        _deleteItemButton.SetActive(true);
         _tasksPanelUI.SetActive(true);
         playerStatsUI.SetActive(false);
     }

@@ -37,12 +37,13 @@ public class ItemContainer : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Preset items are added only when the saved list is empty, so restored contents are never
-    /// overwritten. A saved UI name replaces the inspector name.
+    /// Preset items are added only to a new container with an empty list; one restored from a save
+    /// (wasBuilt) keeps its saved contents, even when emptied. A saved UI name replaces the
+    /// inspector name.
     /// </summary>
     void Start()
     {
-        if (GetComponent<SaveObjectHelper>()._itemContainerItems.Count <= 0 && _presetItemContainerItems.Length > 0)
+        if (GetComponent<SaveObjectHelper>()._itemContainerItems.Count <= 0 && _presetItemContainerItems.Length > 0 && !GetComponent<SaveObjectHelper>().wasBuilt)
         {
             for (int i = 0; i < _presetItemContainerItems.Length; i++)
             {

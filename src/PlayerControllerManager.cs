@@ -370,7 +370,7 @@ public class PlayerControllerManager : MonoBehaviour
                                 {
                                     // The inventory receives the registered prefab with the same
                                     // ID, not the world object.
-                                    if (itemFr.Value.GetComponent<InventoryItem>() != null && tmpItemF._inventoryItemID.Equals(itemFr.Value.GetComponent<InventoryItem>()._inventoryItemID))
+                                    if (tmpItemF != null && itemFr.Value.GetComponent<InventoryItem>() != null && tmpItemF._inventoryItemID.Equals(itemFr.Value.GetComponent<InventoryItem>()._inventoryItemID))
                                     {
                                         _playerInventory.addObjectToInventory(itemFr.Value);
                                         break;

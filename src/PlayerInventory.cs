@@ -252,11 +252,11 @@ public class PlayerInventory : BaseStorage, IHasChanged
         // Cleanup when is added with load of a game 
         if (_slotsGO.transform.childCount > 0)
         {
-            foreach (Transform child in _slotsGO.transform)
+            // DestroyImmediate, so old slots are gone before new ones are counted and added in the
+            // same frame; always the first child, as the children shift down.
+            while (_slotsGO.transform.childCount > 0)
             {
-                // DestroyImmediate, so old slots are gone before new ones are counted and added in
-                // the same frame.
-                DestroyImmediate(child.gameObject);
+                DestroyImmediate(_slotsGO.transform.GetChild(0).gameObject);
             }
         }
 
@@ -459,6 +459,17 @@ public class PlayerInventory : BaseStorage, IHasChanged
             _itemUI.addObjectToItemContainer();
         }
 
+        // Items taken from a building's input or output slots are removed from that building,
+        // while the name still tells which slot they came from.
+        if (go.name.Contains("Intake"))
+        {
+            InteractMenuController.instance.interactingObject.GetComponent<ProducableBuilding>().removeItem(go);
+        }
+        if (go.name.Contains("Outtake"))
+        {
+            InteractMenuController.instance.interactingObject.GetComponent<ProducableBuilding>().removeItem(go);
+        }
+
         char delimiterItemFirst = '&';
         var nameArrFirst = go.name.Split(delimiterItemFirst);
 
@@ -469,16 +480,6 @@ public class PlayerInventory : BaseStorage, IHasChanged
                          GetComponent<ShipShopController>() != null)
         {
             _itemContainerUI.showSellCost();
-        }
-        
-        // Items taken from a building's input or output slots are removed from that building.
-        if (go.name.Contains("Intake"))
-        {
-            InteractMenuController.instance.interactingObject.GetComponent<ProducableBuilding>().removeItem(go);
-        }
-        if (go.name.Contains("Outtake"))
-        {
-            InteractMenuController.instance.interactingObject.GetComponent<ProducableBuilding>().removeItem(go);
         }
         
         countInvItems();

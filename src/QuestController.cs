@@ -233,11 +233,18 @@ public class QuestController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Completion is allowed only when no row text contains the red tag. That makes it depend on
-    /// the text as last set, which is refreshed on creation and on OnEnable.
+    /// Completion is allowed only when no row text contains the red tag. The row's texts are
+    /// refreshed first, since another completed quest may have taken the items they counted.
     /// </summary>
     public void completeQuest(GameObject questListItem) {
         QuestUIListItem qErr = questListItem.GetComponent<QuestUIListItem>();
+        QuestItemData questItem = Game.current.questItems.Find(q => q._questIndex == qErr._questIndex);
+        foreach(GameObject iObj in _possibleQuestItems) {
+            InventoryItem iItem = iObj.GetComponent<InventoryItem>();
+            if(iItem._inventoryItemID.Equals(questItem._questItem1)) setQuestItemOwnedValue(qErr._questItem1Text, iItem, qErr._questItem1Req);
+            if(iItem._inventoryItemID.Equals(questItem._questItem2)) setQuestItemOwnedValue(qErr._questItem2Text, iItem, qErr._questItem2Req);
+            if(iItem._inventoryItemID.Equals(questItem._questItem3)) setQuestItemOwnedValue(qErr._questItem3Text, iItem, qErr._questItem3Req);
+        }
         if(!qErr._questItem1Text.text.Contains("<color=#ff0000>")
             && !qErr._questItem2Text.text.Contains("<color=#ff0000>")
             && !qErr._questItem3Text.text.Contains("<color=#ff0000>")) {

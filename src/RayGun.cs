@@ -83,7 +83,9 @@ public class RayGun : MonoBehaviour {
 	private void userStartedShooting(){
 		if(_userIsShooting){
 			_userIsShooting = false;
-			StartCoroutine(fillUpRayGun());
+			// A recharge still in its pause is replaced, so only one refills the gun.
+			StopCoroutine("fillUpRayGun");
+			StartCoroutine("fillUpRayGun");
 		}
 	}
 

@@ -21,11 +21,9 @@ public static class SaveLoad {
 			}
 
 	        BinaryFormatter bf = new BinaryFormatter();
-	        FileStream file = null;
-
-	        file = File.Create (Application.persistentDataPath + "/spaceRancherSG.gd");
-	        bf.Serialize(file, SaveLoad.savedGames);
-	        file.Close();
+	        using (FileStream file = File.Create (Application.persistentDataPath + "/spaceRancherSG.gd")) {
+		        bf.Serialize(file, SaveLoad.savedGames);
+	        }
     	}
     	catch (System.Exception ex)
     	{
@@ -38,9 +36,9 @@ public static class SaveLoad {
     	{
 	        if(File.Exists(Application.persistentDataPath + "/spaceRancherSG.gd")) {
 	            BinaryFormatter bf = new BinaryFormatter();
-	            FileStream file = File.Open(Application.persistentDataPath + "/spaceRancherSG.gd", FileMode.Open);
-	            SaveLoad.savedGames = (List<Game>)bf.Deserialize(file);
-	            file.Close();
+	            using (FileStream file = File.Open(Application.persistentDataPath + "/spaceRancherSG.gd", FileMode.Open)) {
+		            SaveLoad.savedGames = (List<Game>)bf.Deserialize(file);
+	            }
 	        }
 		}
 		catch(System.Exception ex)

@@ -167,9 +167,9 @@ public class SlotHandler : MonoBehaviour, IDropHandler
                             }
                             else
                             {
-                                // This condition is true unless the name holds both substrings, so
-                                // in practice the removal loop nearly always runs.
-                                if (!DragHandler.itemBeginDragged.name.ToLower().Contains("mp_shop") || !DragHandler.itemBeginDragged.name.ToLower().Contains("slot_container"))
+                                // Only items that came from the player's slots leave the player's
+                                // inventory, not ones moved between shops, boxes or buildings.
+                                if (DragHandler.itemBeginDragged.name.ToLower().Contains("player"))
                                 {
                                     for (int i = 0; i < numberToAdd; i++)
                                     {

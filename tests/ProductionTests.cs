@@ -286,4 +286,21 @@ public class ProductionTests
         Complete(Quests()[0]);
         Play.NoErrors();
     }
+
+    [Fact]
+    public void ASecondQuestForTheSameItemsIsRefusedOnceTheFirstTookThem()
+    {
+        Play.World("Home", "Iron", "Iron", "Iron", "Stone", "Stone", "Stone", "Steel", "Steel", "Steel");
+        for (int i = 0; i < 2; i++)
+            Game.current.questItems.Add(new QuestItemData { _questIndex = i, _questItem1 = "Iron", _questItem2 = "Stone", _questItem3 = "Steel", _questItem1Req = 3, _questItem2Req = 3, _questItem3Req = 3, _gold = 100 });
+        UnityEngine.Object.Instantiate(Prefabs.Taskpanel, new Vector3(55, 0, 50), Quaternion.identity, Env);
+        Host.RunFrame();
+        OpenBoard();
+        Complete(Quests()[0]);
+        int gold = Game.current.playerGold;
+        Assert.True(Host.Click(Quests().Single(q => q._questIndex == 1)._completeQuest.gameObject));
+        Host.RunFrame();
+        Assert.Equal(("Not enough resources", gold), (Notice, Game.current.playerGold));
+        Play.NoErrors();
+    }
 }

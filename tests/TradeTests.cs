@@ -58,9 +58,14 @@ public class TradeTests
     [Fact]
     public void APouchKeepsItsSavedItemsOverItsPresetAndIsDestroyedOnlyWhenClosedEmpty()
     {
-        // The player stands on the first pouch (saved empty: it gets its preset); the second was saved holding stone.
-        GameObject[] pouches = Saved(new[] { ("Pouch", new Vector3(50, 0, 50), new string[0]), ("Pouch", new Vector3(53, 0, 50), new[] { "Stone" }),
+        // The first pouch was saved emptied: it gets no preset again. The second was saved holding stone.
+        GameObject[] pouches = Saved(new[] { ("Pouch", new Vector3(56, 0, 50), new string[0]), ("Pouch", new Vector3(53, 0, 50), new[] { "Stone" }),
             ("Chest_build", new Vector3(46, 0, 54), new[] { "Crystal" }) });
+        Open(pouches[0]);
+        Assert.Equal("", Shown(Cargo));
+        Close();
+        // The player stands on a new pouch, which gets its preset.
+        pouches[0] = Object.Instantiate(Prefabs.Pouch, new Vector3(50, 0, 50), Quaternion.identity, Play.Go("Enviroment").transform);
         Host.RunSeconds(0.1f);
         // Emptying a chest leaves the full pouch the player stands on.
         Open(pouches[2]);
