@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Firebase.Unity.Editor;
 using Firebase.Database;
+using Firebase.Extensions;
 using TMPro;
 
 public class FirebaseAuth : MonoBehaviour
@@ -169,7 +170,7 @@ public class FirebaseAuth : MonoBehaviour
         {
             Firebase.Database.FirebaseDatabase.DefaultInstance
                 .GetReference("user-gold/" + (setText ? _user.UserId : _userIdToVisit))
-                .GetValueAsync().ContinueWith(task =>
+                .GetValueAsync().ContinueWithOnMainThread(task =>
                 {
                     if (task.IsFaulted)
                     {
@@ -221,7 +222,7 @@ public class FirebaseAuth : MonoBehaviour
                 Firebase.Database.FirebaseDatabase.DefaultInstance
                     .GetReference("users/")
                     .OrderByKey().StartAt(UnityEngine.Random.Range(1, 100).ToString()).LimitToLast(8)
-                    .GetValueAsync().ContinueWith(task =>
+                    .GetValueAsync().ContinueWithOnMainThread(task =>
                     {
                         if (task.IsFaulted)
                         {
@@ -280,7 +281,7 @@ public class FirebaseAuth : MonoBehaviour
         _loadingUI.SetActive(true);
         Firebase.Database.FirebaseDatabase.DefaultInstance
             .GetReference("user-scenedata/" + _userIdToVisit)
-            .GetValueAsync().ContinueWith(task =>
+            .GetValueAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -476,7 +477,7 @@ public class FirebaseAuth : MonoBehaviour
             }
             Firebase.Database.FirebaseDatabase.DefaultInstance
                 .GetReference("user-shopitems/" + userIDStore)
-                .GetValueAsync().ContinueWith(task =>
+                .GetValueAsync().ContinueWithOnMainThread(task =>
                 {
                     if (task.IsFaulted)
                     {
@@ -508,7 +509,7 @@ public class FirebaseAuth : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(_valueForSale.text) && _toSaleSlot.transform.childCount > 0)
             {
-                if (int.Parse(_valueForSale.text) > 1000)
+                if (int.Parse(_valueForSale.text) > 1000 || int.Parse(_valueForSale.text) < 0)
                 {
                     NotificationController.Instance.showNotification(TranslationManager.instance.getSingleLocalizedValueForKey("value.must.lower.then"));
                 }
@@ -549,7 +550,7 @@ public class FirebaseAuth : MonoBehaviour
         if (!string.IsNullOrEmpty(_email.text) && !string.IsNullOrEmpty(_password.text))
         {
             _loginUI.SetActive(false);
-            auth.CreateUserWithEmailAndPasswordAsync(_email.text, _password.text).ContinueWith(task =>
+            auth.CreateUserWithEmailAndPasswordAsync(_email.text, _password.text).ContinueWithOnMainThread(task =>
             {
                 if (task.IsCanceled)
                 {
@@ -591,7 +592,7 @@ public class FirebaseAuth : MonoBehaviour
     {
         if (_user != null)
         {
-            _user.SendEmailVerificationAsync().ContinueWith(task =>
+            _user.SendEmailVerificationAsync().ContinueWithOnMainThread(task =>
             {
                 if (task.IsCanceled)
                 {
@@ -615,7 +616,7 @@ public class FirebaseAuth : MonoBehaviour
         if (!string.IsNullOrEmpty(_email.text) && !string.IsNullOrEmpty(_password.text))
         {
             _loginUI.SetActive(false);
-            auth.SignInWithEmailAndPasswordAsync(_email.text, _password.text).ContinueWith(task =>
+            auth.SignInWithEmailAndPasswordAsync(_email.text, _password.text).ContinueWithOnMainThread(task =>
             {
                 if (task.IsCanceled)
                 {
@@ -784,7 +785,7 @@ public class FirebaseAuth : MonoBehaviour
         if (_user != null)
         {
             string email = _user.Email;
-            auth.SendPasswordResetEmailAsync(email).ContinueWith(task =>
+            auth.SendPasswordResetEmailAsync(email).ContinueWithOnMainThread(task =>
             {
                 if (task.IsCanceled)
                 {

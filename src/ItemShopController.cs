@@ -176,7 +176,7 @@ public class ItemShopController : MonoBehaviour
             invItem.GetComponent<TranslationItem>().translationValue;
 
         item.GetComponent<ButtonUI>()._objectIcon = invItem._inventroyUI;
-        item.GetComponent<ButtonUI>()._stack.text = string.Empty + invItem._itemStack;
+        item.GetComponent<ButtonUI>()._stack.text = string.Empty + 1;
         _itemsCostValue += invItem._goldBuy;
         _itemsCost.text = string.Empty + _itemsCostValue;
         item.GetComponent<ButtonUI>()._gold.text = string.Empty + invItem._goldBuy;
@@ -219,7 +219,11 @@ public class ItemShopController : MonoBehaviour
         {
             _itemList.Remove(item.GetComponent<ButtonUI>()._inventoryItemID);
         }
-        
+
+        // The list height loses the row's 50 again.
+        _totalYSize -= 50f;
+        _listContent.GetComponent<RectTransform>().sizeDelta =
+            new Vector2(_listContent.GetComponent<RectTransform>().sizeDelta.x, _totalYSize);
         Destroy(item);
     }
 
@@ -242,8 +246,11 @@ public class ItemShopController : MonoBehaviour
     public void buyItemsInList()
     {
         // A purchase is refused while the shop's last crate still exists and is active, so items
-        // are not put into a crate the player has not emptied.
-        _totalYSize = 0;
+        // are not put into a crate the player has not emptied. An empty basket buys nothing.
+        if (_itemList.Count == 0)
+        {
+            return;
+        }
         
         // Check if crate is destroyed
         if (InteractMenuController.instance.interactingObject.GetComponent<ShopObject>()._spawnedCrate == null)
@@ -301,6 +308,7 @@ public class ItemShopController : MonoBehaviour
                 {
                     Destroy(child.gameObject);
                 }
+                _totalYSize = 0;
                 
                 // Clears the basket UI and list before closing so the next visit starts empty.
                 InteractMenuController.instance.interactingObject.GetComponent<ShopObject>().disableCrate();

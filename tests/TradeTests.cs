@@ -197,6 +197,7 @@ public class TradeTests
         Assert.Equal(2999, Game.current.playerGold);
         Assert.Null(shopGo.GetComponent<ShopObject>()._spawnedCrate);
         Remove(Rows(shop)[0]);
+        Assert.Equal(11 * 50f, shop._listContent.GetComponent<RectTransform>().sizeDelta.y);    // the refused purchases kept the rows' height
         Play.Click("Buy");
         Assert.Equal(249, Game.current.playerGold);
         Assert.Equal(11, shopGo.GetComponent<ShopObject>()._spawnedCrate.GetComponent<SaveObjectHelper>()._itemContainerItems.Count);

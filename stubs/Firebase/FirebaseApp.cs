@@ -1,6 +1,8 @@
-// Stands in for Firebase's Unity SDK (core): FirebaseApp, FirebaseException and the editor settings
-// (Firebase.Unity.Editor). The settings are only kept on the app; nothing calls out of this machine.
+// Stands in for Firebase's Unity SDK (core): FirebaseApp, FirebaseException, the editor settings
+// (Firebase.Unity.Editor) and the main-thread continuation (Firebase.Extensions). The settings are
+// only kept on the app; nothing calls out of this machine.
 using System;
+using System.Threading.Tasks;
 
 namespace Firebase
 {
@@ -39,5 +41,16 @@ namespace Firebase.Unity.Editor
         public static void SetEditorP12FileName(this FirebaseApp app, string fileName) { app.EditorP12FileName = fileName; }
         public static void SetEditorServiceAccountEmail(this FirebaseApp app, string email) { app.EditorServiceAccountEmail = email; }
         public static void SetEditorP12Password(this FirebaseApp app, string password) { app.EditorP12Password = password; }
+    }
+}
+
+namespace Firebase.Extensions
+{
+    // The game's main thread is the host's frame loop, whose scheduler is the current one wherever
+    // game code runs, so the continuation is queued back into the loop.
+    public static class TaskExtension
+    {
+        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation) { return task.ContinueWith(continuation, TaskScheduler.Current); }
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) { return task.ContinueWith(continuation, TaskScheduler.Current); }
     }
 }
