@@ -40,7 +40,7 @@ void Start()
                 splatWeights[0] = 0.5f;
 
                 // Texture[1] is stronger at lower altitudes
-                splatWeights[1] = Mathf.Clamp01((terrainData.heightmapHeight - height));
+                splatWeights[1] = Mathf.Clamp01((terrainData.size.y - height) / terrainData.size.y);
 
                 // Texture[2] stronger on flatter terrain
                 // Note "steepness" is unbounded, so we "normalise" it by dividing by the extent of heightmap height and scale factor
@@ -50,7 +50,7 @@ void Start()
 
 
                 // Texture[3] increases with height but only on surfaces facing positive Z axis 
-                splatWeights[3] = height * Mathf.Clamp01(normal.z);
+                splatWeights[3] = height / terrainData.size.y * Mathf.Clamp01(normal.z);
 
                 // Sum of all textures weights must add to 1, so calculate normalization factor from sum of weights
                 float z = splatWeights.Sum();

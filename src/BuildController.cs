@@ -94,7 +94,7 @@ public class BuildController : MonoBehaviour
 			// A nonzero x means a piece was placed earlier in this session; cancleUI resets it to
 			// zero. The next copy spawns 1.85 units along x from it, and raycast follow stays off
 			// so it is not pulled back to the screen centre.
-			if (_previousBuiltGO.x > 0f)
+			if (_previousBuiltGO.x != 0f)
 			{
 				Vector3 vector2 = new Vector3(_previousBuiltGO.x + 1.85f, _previousBuiltGO.y, _previousBuiltGO.z);
 				_spawned = Object.Instantiate(buildableObject.Value, vector2, buildableObject.Value.transform.rotation);
@@ -181,9 +181,10 @@ public class BuildController : MonoBehaviour
 
 	public void rotateBuildableObject()
 	{
-		float num = _spawned.transform.localEulerAngles.y;
-		// Exact comparisons step through 0→90→180→270→0. Unity reads a set value of -90 back as
-		// 270, which the last branch handles. Any other angle is left unchanged.
+		// Rounded, since the angle read back from the rotation can be off by a float error; the
+		// comparisons step through 0→90→180→270→0. Unity reads a set value of -90 back as 270,
+		// which the last branch handles. Any other angle is left unchanged.
+		float num = Mathf.Round(_spawned.transform.localEulerAngles.y);
 		if (num == 0f)
 		{
 			num = 90f;
@@ -231,7 +232,7 @@ public class BuildController : MonoBehaviour
 			SnapCollider[] array = Object.FindObjectsOfType<SnapCollider>();
 			foreach (SnapCollider snapCollider in array)
 			{
-				if (snapCollider._building.GetComponent<SaveObjectHelper>().wasBuilt)
+				if (!snapCollider.hasChild && snapCollider._building.GetComponent<SaveObjectHelper>().wasBuilt)
 				{
 					snapCollider.gameObject.GetComponent<Renderer>().enabled = true;
 					Collider[] components = snapCollider.gameObject.GetComponents<Collider>();

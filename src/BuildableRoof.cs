@@ -3,7 +3,8 @@ using UnityEngine;
 public class BuildableRoof : MonoBehaviour
 {
 	/// <summary>
-	/// Hides the roof's collider and every child renderer while the player is underneath.
+	/// Hides the roof's collider and every child renderer while the player is underneath; both
+	/// come back when he leaves.
 	/// </summary>
 	void OnTriggerEnter(Collider other)
 	{
@@ -22,7 +23,7 @@ public class BuildableRoof : MonoBehaviour
 	{
 		if (other.tag == "Player")
 		{
-			GetComponent<Collider>().enabled = false;
+			GetComponent<Collider>().enabled = true;
 			
 			foreach (var mesh in GetComponentsInChildren<Renderer>())
 			{

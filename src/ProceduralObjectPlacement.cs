@@ -135,8 +135,8 @@ public class ProceduralObjectPlacement : MonoBehaviour {
 		int xPos = UnityEngine.Random.Range(_terrainPosX + 10, _terrainPosX + _terrainWidth - 10);
 		int zPos = UnityEngine.Random.Range(_terrainPosZ + 10, _terrainPosZ + _terrainLength - 10);
 		// Height comes from Terrain.activeTerrain, not _terrain, so both should be the same
-		// terrain.
-		float yPos = Terrain.activeTerrain.SampleHeight(new Vector3(xPos, 0, zPos));
+		// terrain. SampleHeight is relative to the terrain, so its own height is added.
+		float yPos = Terrain.activeTerrain.SampleHeight(new Vector3(xPos, 0, zPos)) + Terrain.activeTerrain.transform.position.y;
 		if(objecT.name.Contains("Iron")) {
 			yPos += 0.32f;
 		}

@@ -111,9 +111,9 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
             }
             else
             {
-                // Otherwise only the remaining fluid converts to progress. A level of 0.5 gives
-                // 0.5*100*150 = 7500 s, and the tank is emptied.
-                float fluidIntakeSizeSecond = _saveObjHelper._fluidIntakeSize * 100 * 150;
+                // Otherwise only the remaining fluid converts to progress, at the same rate. A level
+                // of 0.5 gives 0.5*100*150*2 = 15000 s, and the tank is emptied.
+                float fluidIntakeSizeSecond = _saveObjHelper._fluidIntakeSize * 100 * 150 * 2;
                 _saveObjHelper._fluidIntakeSize = 0;
                 _liquidContainer.gameObject.transform.localScale = new Vector3(1, 0, 1);
                 _timeToFinishProduce -= fluidIntakeSizeSecond;
@@ -250,6 +250,7 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
             _timeToFinishStart = _timeToFinishProduce;
             _saveObjHelper._fullPlantTimer = plant.GetComponent<InventoryItem>()._timeTofinishItem;
             _halfTime = plant.GetComponent<InventoryItem>()._timeTofinishItem / 2;
+            _halfTimeSet = false;
             // The ID is written on the prefab before Instantiate, so the clone carries it.
             plantInHand.GetComponent<Plant>()._produceID = plant._inventoryItemID;
             plantInHand.GetComponent<SaveObjectHelper>()._produceID = plant._inventoryItemID;
@@ -260,7 +261,7 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
             setPlantStage(0);
            
             _startCount = true;
-            plantInHand.GetComponent<Plant>()._producableBuilding = this;
+            _currentPlant.GetComponent<Plant>()._producableBuilding = this;
         }
     }
 
@@ -367,7 +368,7 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
 
                 if (_currentPlant != null)
                 {
-                    // The half-time stage is set only once, and only after a plant accepted it.
+                    // The half-time stage is set once per plant, and only after the plant accepted it.
                     if (Mathf.Round(_timeToFinishProduce) <= _halfTime && !_halfTimeSet)
                     {
                         if (setPlantStage(1))
@@ -387,11 +388,12 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
                 }
 
                 // Starts one drain coroutine per cycle. timeGotZero clears the flag for the next
-                // cycle.
+                // cycle, whose drain replaces one still waiting from the last.
                 if (!_startEnergyRemoveOnce)
                 {
                     _startEnergyRemoveOnce = true;
-                    StartCoroutine(lowerEnergy());
+                    StopCoroutine("lowerEnergy");
+                    StartCoroutine("lowerEnergy");
                 }
 
                 if(_timeToFinishProduce <= 0)
@@ -423,9 +425,14 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
         }
     }
 
+    /// <summary>
+    /// The plant was harvested by pick-up, so its produce leaves the queue as when it is collected
+    /// from the produce slot.
+    /// </summary>
     public void removePlant()
     {
         _currentPlant = null;
+        resetItemCount(true);
     }
 
     public bool getCanPickUp()

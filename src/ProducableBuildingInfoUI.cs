@@ -53,9 +53,10 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
     {
         
         // Each time the panel opens, the list scrolls back to the top and its height is recounted
-        // from zero.
+        // from zero. An ad wait stopped when the panel closed, so its button is turned back on.
         scroll.verticalNormalizedPosition = 1;
         _totalYSize = 0;
+        _lowerTimeButtonAdd.GetComponent<UnityEngine.UI.Button>().interactable = true;
         if(InteractMenuController.instance != null)
         {
             if(InteractMenuController.instance.interactingObject != null)
@@ -91,9 +92,10 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
 
         if(_producableBuilding != null)
         {
-            if(_producableBuilding._liquidContainer != null)
+            // A building without a container has no energy level, not the last building's.
+            _intakeL = _producableBuilding._liquidContainer;
+            if(_intakeL != null)
             {
-                _intakeL = _producableBuilding._liquidContainer;
                 // The energy level is the container's vertical scale, 0 to 1, shown as a slider
                 // and, below, as a percentage.
                 _intakeSlider.value = _intakeL.transform.localScale.y;
@@ -123,7 +125,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
             _intakeSlotImg.overrideSprite = _producableBuilding._intakeSlotImg;
 
             _plantname.text = TranslationManager.instance.getSingleLocalizedValueForKey(_producableBuilding.gameObject.GetComponent<Building>().objectName);
-            _producableEnergyPercent.text = Mathf.Round(_intakeL.transform.localScale.y * 100) + " %";
+            _producableEnergyPercent.text = _intakeL != null ? Mathf.Round(_intakeL.transform.localScale.y * 100) + " %" : string.Empty;
         }
         stackInventoryItems();
     }
@@ -390,9 +392,16 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
         // start two ads; HandleShowResult turns it back on.
         _lowerTimeButtonAdd.GetComponent<UnityEngine.UI.Button>().interactable = false;
 
-        // Waits frame by frame until a rewarded video is available.
+        // Waits frame by frame until a rewarded video is available; if none is within 10 s, the
+        // ad counts as failed, which turns the button back on.
+        float giveUpTime = Time.time + 10f;
         while (!Advertisement.IsReady("rewardedVideo"))
         {
+            if (Time.time > giveUpTime)
+            {
+                HandleShowResult(ShowResult.Failed);
+                yield break;
+            }
             yield return null;
         }
 
@@ -584,7 +593,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                     System.TimeSpan t = System.TimeSpan.FromSeconds(_producableBuilding._timeToFinishProduce);
                     _timeToHarvest.text = t.Hours + " : " + t.Minutes + " : " + t.Seconds;
 
-                    if (_producableBuilding._liquidContainer.transform.localScale.y < 0)
+                    if (_producableBuilding._liquidContainer != null && _producableBuilding._liquidContainer.transform.localScale.y < 0)
                     {
                         if (_produceSlot.transform.childCount > 1)
                         {
@@ -1084,7 +1093,8 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                     InventoryItem invItem = go.GetComponent<InventoryItem>();
                     if (invItem != null)
                     {
-                        for (int i = 0; i < invItem._itemStack; i++)
+                        // Capacity is checked again for each unit, so a stack stops at full.
+                        for (int i = 0; i < invItem._itemStack && _intakeL.transform.localScale.y <= 0.95f; i++)
                         {
                             char splitChart = '&';
                             string[] formatGO = go.name.Split(splitChart);

@@ -196,6 +196,7 @@ public class BuildingTests
         Assert.False(slab.enabled);
         Walk(new Vector2(0, -50), 1.5f);
         Assert.True(slab.enabled);
+        Assert.True(roof.GetComponent<Collider>().enabled);
         Play.NoErrors();
     }
 

@@ -6,13 +6,14 @@ using Xunit;
 /// <summary>J36 the level tools on a terrain, J37 the frame recorder's settings.</summary>
 public class LevelToolsTests
 {
-    // A 200 x 200 terrain at (100, 0, -50): flat in its first half of columns, then a ramp to the top.
-    static Terrain SlopedTerrain()
+    // A 200 x 200 terrain at (100, 5, -50): flat in its first half of columns, then a ramp to the top;
+    // or, facing +z, sloping down to flat along its first half of rows.
+    static Terrain SlopedTerrain(bool facingZ = false)
     {
         Terrain t = Build.Terrain();
-        t.transform.position = new Vector3(100, 0, -50);
+        t.transform.position = new Vector3(100, 5, -50);
         float[,] h = new float[65, 65];
-        for (int y = 0; y < 65; y++) for (int x = 32; x < 65; x++) h[y, x] = (x - 32) / 32f;
+        for (int y = 0; y < 65; y++) for (int x = 0; x < 65; x++) h[y, x] = facingZ ? Mathf.Max(32 - y, 0) / 32f : Mathf.Max(x - 32, 0) / 32f;
         t.terrainData.SetHeights(0, 0, h);
         return t;
     }
@@ -51,13 +52,13 @@ public class LevelToolsTests
             Assert.Equal("Enviroment", go.transform.parent.name);
             Assert.InRange(p.x, 110, 289);
             Assert.InRange(p.z, -40, 139);
-            Assert.Equal(terrain.SampleHeight(p) + (go.name.StartsWith("Iron") ? 0.32f : 0), p.y, 4);
+            Assert.Equal(terrain.SampleHeight(p) + 5 + (go.name.StartsWith("Iron") ? 0.32f : 0), p.y, 4);
             // Resources carry their minimap icon above them.
             Transform icon = go.transform.Cast<Transform>().Single(c => c.name == "MinimapIcon(Clone)");
             Assert.Same(go.GetComponent<MinimapItem>()._minimapIcon, icon.GetComponent<SpriteRenderer>().sprite);
             Assert.Equal(p.y + 3, icon.position.y, 4);
         }
-        Assert.Contains(placer._placedGameObjects, g => g.transform.position.y > 1);
+        Assert.Contains(placer._placedGameObjects, g => g.transform.position.y > 6);
 
         Host.Logs.Clear();
         Host.Run(placer.countSame);
@@ -87,13 +88,8 @@ public class LevelToolsTests
     [Fact]
     public void SplatMapWeightsAddUpToOneAndFlatGroundGetsTheFlatTexture()
     {
-        TerrainData data = null;
-        Play.Restart();
-        Host.RegisterScene("Level", () => SlopedTerrain().gameObject.AddComponent<AssignSplatMap>());
-        Host.LoadScene("Level");
-        data = Play.Find<Terrain>().terrainData;
-        int w = data.alphamapWidth, h = data.alphamapHeight;
-        float[,,] map = data.GetAlphamaps(0, 0, w, h);
+        float[,,] map = Splat(false);
+        int h = map.GetLength(0), w = map.GetLength(1);
         for (int y = 0; y < h; y++)
             for (int x = 0; x < w; x++)
             {
@@ -102,7 +98,20 @@ public class LevelToolsTests
                 if (x < 7) Assert.True(map[y, x, 2] > 0.3f, x + "," + y);
                 if (x >= 9) Assert.Equal(0f, map[y, x, 2]);
             }
+        // The low-ground texture fades as the ramp rises; the one facing +z grows with height but stays a blend.
+        Assert.True(map[0, w - 1, 1] < map[0, 9, 1] / 2);
+        float[,,] facingZ = Splat(true);
+        Assert.InRange(facingZ[h / 4, 0, 3], 0.1f, 0.5f);
         Play.NoErrors();
+    }
+
+    static float[,,] Splat(bool facingZ)
+    {
+        Play.Restart();
+        Host.RegisterScene("Level", () => SlopedTerrain(facingZ).gameObject.AddComponent<AssignSplatMap>());
+        Host.LoadScene("Level");
+        TerrainData data = Play.Find<Terrain>().terrainData;
+        return data.GetAlphamaps(0, 0, data.alphamapWidth, data.alphamapHeight);
     }
 
     class Settings : BaseFCRecorderSettings { }

@@ -53,11 +53,12 @@ public class PlayerTests
     [Fact]
     public void J11_RipePlantsGiveTheirProduceAndFullInventoriesRefuse()
     {
-        // A planter whose saved timer ran out ripens the plant it holds.
+        // A planter whose saved timer ran out ripens the plant it holds; its seed leaves the queue with the harvest.
         Play.World("Home");
         Transform env = Play.Go("Enviroment").transform;
         GameObject bed = Prefabs.Place(Prefabs.Planter, env, new Vector3(60, 0, 45));
         bed.GetComponent<SaveObjectHelper>()._plantTimer = -1;
+        bed.GetComponent<SaveObjectHelper>()._toProduceItems.Add("seed_tomato");
         GameObject plant = Prefabs.Place(Prefabs.PlantTomato, env, bed.GetComponent<ProducableBuilding>()._plantSpawn.position);
         plant.GetComponent<SaveObjectHelper>()._produceID = "seed_tomato";
         Host.RunSeconds(0.1f);
@@ -66,6 +67,7 @@ public class PlayerTests
         Assert.Equal((1, 0), (Play.Count("Tomato"), Play.Count("Plant_tomato")));
         Assert.Equal("Tomato", PickUpUi._itemName.text);
         Assert.False(plant.activeSelf);
+        Assert.Empty(bed.GetComponent<SaveObjectHelper>()._toProduceItems);
 
         // 20 full stacks of Iron: more Iron or a new item is refused; 399 Iron leaves room.
         Play.World("Home", Enumerable.Repeat("Iron", 400).ToArray());

@@ -67,6 +67,11 @@ public class ProductionTests
         Assert.Equal(1, Play.Count("WaterBottle"));
         Assert.Null(Item(ui._produceSlot));
         Assert.Empty(workshop._saveObjHelper._toProduceItems);
+
+        // The bottle's energy drain replaced the steel's: 300 s after the bottle began, the full tank lost 1 % once.
+        Time.timeScale = 20;
+        Host.RunSeconds(290 / 20f);
+        Assert.Equal(0.99f, workshop._liquidContainer.transform.localScale.y, 3);
         Play.NoErrors();
     }
 
@@ -184,13 +189,14 @@ public class ProductionTests
     [Fact]
     public void SeedInAPlanterGrowsInStagesAndIsPickedAsItsProduce()
     {
-        Play.World("Home", "seed_tomato");
+        Play.World("Home", "seed_tomato", "seed_tomato");
         // The plant comes up right where the player stands.
         var ui = Open(Prefabs.Planter, out var planter, new Vector3(50, 0, 49.4f));
         Produce(ui, "seed_tomato");
-        Assert.Equal(0, Play.Count("seed_tomato"));
+        Assert.Equal(1, Play.Count("seed_tomato"));
         Plant plant = planter._currentPlant.GetComponent<Plant>();
         Assert.Equal((0, 0.1f, planter), (plant._plantStage, plant.transform.position.y, plant._producableBuilding));
+        Assert.Null(Prefabs.PlantTomato.GetComponent<Plant>()._producableBuilding);    // linked to the plant, not its prefab
         Play.Click("Close");
 
         Host.RunSeconds(29);
@@ -206,6 +212,14 @@ public class ProductionTests
         Assert.Equal(1, Play.Count("Tomato"));
         Assert.False(plant.gameObject.activeSelf);
         Assert.Null(planter._currentPlant);
+
+        // The next seed grows through the middle stage too.
+        Assert.True(Host.Click(planter.gameObject));
+        Host.RunFrame();
+        Produce(ui, "seed_tomato");
+        Play.Click("Close");
+        Host.RunSeconds(30.5f);
+        Assert.Equal(1, planter._currentPlant.GetComponent<Plant>()._plantStage);
 
         // Nothing in the game opens the plants panel; shown beside the inventory, it lists the plantables.
         Play.Click("Inventory_Button");
