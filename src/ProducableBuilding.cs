@@ -387,13 +387,13 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
                     }
                 }
 
-                // Starts one drain coroutine per cycle. timeGotZero clears the flag for the next
-                // cycle, whose drain replaces one still waiting from the last.
+                // Starts a drain once per cycle, unless one still runs from the last: one drain at
+                // a time. timeGotZero clears the flag for the next cycle.
                 if (!_startEnergyRemoveOnce)
                 {
                     _startEnergyRemoveOnce = true;
-                    StopCoroutine("lowerEnergy");
-                    StartCoroutine("lowerEnergy");
+                    if (!_lowerEnergyRunning)
+                        StartCoroutine(lowerEnergy());
                 }
 
                 if(_timeToFinishProduce <= 0)
@@ -412,17 +412,19 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    bool _startEnergyRemoveOnce;
+    bool _startEnergyRemoveOnce, _lowerEnergyRunning;
 
     IEnumerator lowerEnergy()
     {
         // Drains 0.01 of scale every 300 s while counting, so a full tank of 1 lasts 30000 s.
+        _lowerEnergyRunning = true;
         while (_startCount)
         {
             yield return new WaitForSeconds(300);
            
             _liquidContainer.gameObject.transform.localScale = new Vector3(1, _liquidContainer.gameObject.transform.localScale.y - 0.01f, 1);
         }
+        _lowerEnergyRunning = false;
     }
 
     /// <summary>

@@ -34,14 +34,14 @@ public class ProductionTests
     [Fact]
     public void WorkshopMakesSteelFromItsIngredientsWithEnergyFedIn()
     {
-        Play.World("Home", new[] { "Iron", "Iron", "Stone" }.Concat(Enumerable.Repeat("biomass", 14)).ToArray());
+        Play.World("Home", Enumerable.Repeat("Iron", 6).Concat(Enumerable.Repeat("Stone", 3)).Concat(Enumerable.Repeat("biomass", 14)).ToArray());
         var ui = Open(Prefabs.Workshop, out var workshop);
         Assert.Equal(("Workshop", "50 %"), (ui._plantname.text, ui._producableEnergyPercent.text));
-        Assert.Equal((" <color=#00b200>2 </color>/ 2", " <color=#00b200>1 </color>/ 1"), (Row(ui, "Steel")._resItem1Text.text, Row(ui, "Steel")._resItem2Text.text));
+        Assert.Equal((" <color=#00b200>6 </color>/ 2", " <color=#00b200>3 </color>/ 1"), (Row(ui, "Steel")._resItem1Text.text, Row(ui, "Steel")._resItem2Text.text));
 
         Produce(ui, "Steel");
         Produce(ui, "WaterBottle");
-        Assert.Equal((0, 0), (Play.Count("Iron"), Play.Count("Stone")));
+        Assert.Equal((4, 2), (Play.Count("Iron"), Play.Count("Stone")));
         Assert.Equal("Steel&Outtake", Item(ui._produceSlot).name);
         // Each biomass fed adds 5 % up to full; then the tank refuses.
         for (int i = 0; i < 11; i++) Play.Click("AddEnergy");
@@ -68,10 +68,23 @@ public class ProductionTests
         Assert.Null(Item(ui._produceSlot));
         Assert.Empty(workshop._saveObjHelper._toProduceItems);
 
-        // The bottle's energy drain replaced the steel's: 300 s after the bottle began, the full tank lost 1 % once.
+        // One drain at a time: the bottle started none beside the steel's, so 300 s after the bottle began the full tank lost 1 % once.
         Time.timeScale = 20;
         Host.RunSeconds(290 / 20f);
         Assert.Equal(0.99f, workshop._liquidContainer.transform.localScale.y, 3);
+
+        // A 1 % tank, a steel collected and begun again within 300 s: the first steel's drain runs on and empties the tank at 300 s, which stops the second.
+        workshop._liquidContainer.transform.localScale = new Vector3(1, 0.01f, 1);
+        Produce(ui, "Steel");
+        Host.RunSeconds(290 / 20f);
+        Assert.True(Host.Click(Item(ui._produceSlot)));
+        Host.RunFrame();
+        Produce(ui, "Steel");
+        Host.RunSeconds(11 / 20f);
+        Assert.Equal(0f, workshop._liquidContainer.transform.localScale.y, 3);
+        Host.RunSeconds(30 / 20f);
+        Assert.Equal(2, Play.Count("Steel"));
+        Assert.False(Ready(ui._produceSlot));
         Play.NoErrors();
     }
 
