@@ -92,8 +92,7 @@ public class Util : MonoBehaviour
     {
         System.Type type = original.GetType();
         Component copy = destination.AddComponent(type);
-        System.Reflection.FieldInfo[] fields = type.GetFields();
-        foreach (System.Reflection.FieldInfo field in fields)
+        foreach (System.Reflection.FieldInfo field in type.GetFields())
         {
             field.SetValue(copy, field.GetValue(original));
         }
