@@ -42,9 +42,7 @@ public partial class TranslationManager : MonoBehaviour {
     /// </summary>
     public void OnChangeLanguage()
     {
-        TranslationItem[] items = FindObjectsOfType<TranslationItem>();
-
-        foreach (TranslationItem translationItem in items)
+        foreach (TranslationItem translationItem in FindObjectsOfType<TranslationItem>())
         {
             string value = GetLocalizedValue(translationItem.translationKey);
             // Items without a translation keep their current text rather than being blanked.
@@ -77,10 +75,10 @@ public partial class TranslationManager : MonoBehaviour {
     /// <summary>
     /// get the translation for a single item
     /// </summary>
-    /// <param name="translationItem"></param>
-    public string getSingleLocalizedValueForKey(string translationItem)
+    /// <param name="key"></param>
+    public string getSingleLocalizedValueForKey(string key)
     {
-        string value = GetLocalizedValue(translationItem);
+        string value = GetLocalizedValue(key);
         if (!string.IsNullOrEmpty(value))
         {
             return value;
