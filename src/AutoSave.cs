@@ -5,7 +5,7 @@ using UnityEngine;
 public class AutoSave : MonoBehaviour {
 
 	public GameObject enviroment;
-	private int add;
+	private int savedObjectCount;
 	public GameObject _savingImage;
 	private GameObject _player;
 	public PlayerStats _playerStats;
@@ -46,53 +46,53 @@ public class AutoSave : MonoBehaviour {
 				break;
 		}
 		sceneObjects.Clear();
-		 add = 0;
+		 savedObjectCount = 0;
 		foreach (Transform child in enviroment.transform)
 		{
 			GameObject childsGO = child.gameObject;
 
 			if (childsGO.GetComponent<SaveObjectHelper>() != null) {
 				//at this very point, we have a gameobject which is a child of enviroment and does have a SaveObjectHelper
-				SaveObjectData dataz = saveObjData(childsGO);
+				SaveObjectData objectData = saveObjData(childsGO);
 
 				if (childsGO.GetComponent<ItemID>() != null && !sceneObjects.ContainsKey(childsGO.GetComponent<ItemID>().itemID)) {
-					sceneObjects.Add(childsGO.GetComponent<ItemID>().itemID, dataz);
+					sceneObjects.Add(childsGO.GetComponent<ItemID>().itemID, objectData);
 				}
 				else if (!sceneObjects.ContainsKey(childsGO.gameObject.name)) {
 					if (childsGO.gameObject.GetComponent<Building>() != null) {
-						sceneObjects.Add(childsGO.gameObject.name+add, dataz);
+						sceneObjects.Add(childsGO.gameObject.name+savedObjectCount, objectData);
 					} else if (childsGO.gameObject.name.ToLower().Contains("pouch")) {
-						sceneObjects.Add(childsGO.gameObject.name+add, dataz);
+						sceneObjects.Add(childsGO.gameObject.name+savedObjectCount, objectData);
 					} else if (childsGO.gameObject.GetComponent<Plant>() != null) {
-						sceneObjects.Add(childsGO.gameObject.name+add, dataz);
+						sceneObjects.Add(childsGO.gameObject.name+savedObjectCount, objectData);
 					} else {
-						sceneObjects.Add(childsGO.gameObject.name, dataz);
+						sceneObjects.Add(childsGO.gameObject.name, objectData);
 					}	
 				}
 			}
 		}
 
-		string sceneS = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+		string sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-		SystemDateTimeScene sdts = null;
+		SystemDateTimeScene sceneDateTime = null;
 
-		if (Game.current.systemDateTimeScene.ContainsKey(sceneS)) {
-			sdts = Game.current.systemDateTimeScene[sceneS];
-			sdts.logOffSystemTimeYear = System.DateTime.Now.Year;
-			sdts.logOffSystemTimeMonth = System.DateTime.Now.Month;
-			sdts.logOffSystemTimeDay = System.DateTime.Now.Day;
-			sdts.logOffSystemTimeHour = System.DateTime.Now.Hour;
-			sdts.logOffSystemTimeMinute = System.DateTime.Now.Minute;
-			sdts.logOffSystemTimeSecond = System.DateTime.Now.Second; 
+		if (Game.current.systemDateTimeScene.ContainsKey(sceneName)) {
+			sceneDateTime = Game.current.systemDateTimeScene[sceneName];
+			sceneDateTime.logOffSystemTimeYear = System.DateTime.Now.Year;
+			sceneDateTime.logOffSystemTimeMonth = System.DateTime.Now.Month;
+			sceneDateTime.logOffSystemTimeDay = System.DateTime.Now.Day;
+			sceneDateTime.logOffSystemTimeHour = System.DateTime.Now.Hour;
+			sceneDateTime.logOffSystemTimeMinute = System.DateTime.Now.Minute;
+			sceneDateTime.logOffSystemTimeSecond = System.DateTime.Now.Second; 
 		} else {
-			sdts = new SystemDateTimeScene();
-			sdts.logOffSystemTimeYear = System.DateTime.Now.Year;
-			sdts.logOffSystemTimeMonth = System.DateTime.Now.Month;
-			sdts.logOffSystemTimeDay = System.DateTime.Now.Day;
-			sdts.logOffSystemTimeHour = System.DateTime.Now.Hour;
-			sdts.logOffSystemTimeMinute = System.DateTime.Now.Minute;
-			sdts.logOffSystemTimeSecond = System.DateTime.Now.Second; 
-			Game.current.systemDateTimeScene.Add(sceneS, sdts);
+			sceneDateTime = new SystemDateTimeScene();
+			sceneDateTime.logOffSystemTimeYear = System.DateTime.Now.Year;
+			sceneDateTime.logOffSystemTimeMonth = System.DateTime.Now.Month;
+			sceneDateTime.logOffSystemTimeDay = System.DateTime.Now.Day;
+			sceneDateTime.logOffSystemTimeHour = System.DateTime.Now.Hour;
+			sceneDateTime.logOffSystemTimeMinute = System.DateTime.Now.Minute;
+			sceneDateTime.logOffSystemTimeSecond = System.DateTime.Now.Second; 
+			Game.current.systemDateTimeScene.Add(sceneName, sceneDateTime);
 		}
 
 		Game.current.character.scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
@@ -107,7 +107,7 @@ public class AutoSave : MonoBehaviour {
 	private SaveObjectData saveObjData(GameObject gameObj) {
 		SaveObjectHelper saveObjectHelper = gameObj.GetComponent<SaveObjectHelper>();
 		SaveObjectData saveObjectData = new SaveObjectData();
-		add++;
+		savedObjectCount++;
 
 		saveObjectData.instanceID = gameObj.GetInstanceID();
 		saveObjectData.name = gameObj.name;
@@ -156,9 +156,9 @@ public class AutoSave : MonoBehaviour {
 			_firebase.writeMoney(Game.current.spaceMoney);
 		}		
 
-		string s = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+		string sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-		if (!s.Equals("MultiplayerScene") && !s.Equals("Tutorial") && _player != null && !_playerStats._showingDeathScreen) {
+		if (!sceneName.Equals("MultiplayerScene") && !sceneName.Equals("Tutorial") && _player != null && !_playerStats._showingDeathScreen) {
 			_savingImage.SetActive (true);
 			StartCoroutine("save");
 		}
