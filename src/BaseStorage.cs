@@ -45,11 +45,11 @@ public class BaseStorage : MonoBehaviour
         // Slots are walked in order: the first slot holding the same ID below max stack takes the
         // item, but an empty slot reached first gets a new object instead. Full or different
         // stacks are skipped.
-        foreach (Transform tf in _slotsGOa.transform)
+        foreach (Transform slot in _slotsGOa.transform)
         {
-            if (tf.childCount > 0)
+            if (slot.childCount > 0)
             {
-                InventoryItem existingInventoryItem = tf.transform.GetChild(0).gameObject.GetComponent<InventoryItem>();
+                InventoryItem existingInventoryItem = slot.transform.GetChild(0).gameObject.GetComponent<InventoryItem>();
                 if (existingInventoryItem != null)
                 {
                     InventoryItem inventoryItemAdd = inventoryItem.GetComponent<InventoryItem>();
@@ -63,11 +63,11 @@ public class BaseStorage : MonoBehaviour
                                 existingInventoryItem._itemStack++;
                                 existingInventoryItem.updateItemStack();
                                 existingInventoryItem.GetComponent<Image>().overrideSprite = inventoryItemAdd._inventroyUI;
-                                foreach (Text ttt in existingInventoryItem.GetComponentsInChildren<Text>())
+                                foreach (Text text in existingInventoryItem.GetComponentsInChildren<Text>())
                                 {
-                                    if (ttt.name.Equals("stackNum"))
+                                    if (text.name.Equals("stackNum"))
                                     {
-                                        ttt.text = string.Empty + existingInventoryItem._itemStack;
+                                        text.text = string.Empty + existingInventoryItem._itemStack;
                                     }
                                 }
                                 break;
@@ -80,7 +80,7 @@ public class BaseStorage : MonoBehaviour
             else
             {  //create new object at this position
                 _itemCount++;
-                return createNewInventoryItem(tf.transform, inventoryItem, _slotItemUIObject);
+                return createNewInventoryItem(slot.transform, inventoryItem, _slotItemUIObject);
             }
         }
          
@@ -98,17 +98,17 @@ public class BaseStorage : MonoBehaviour
         if (_slotItemUIObject == null) {
             _slotItemUIObject = _defaultSlotGO;
         }
-        GameObject shopItemSB = Instantiate(_slotItemUIObject, new Vector3(0, 0, 0), Quaternion.identity);
-        shopItemSB.transform.SetParent(slot.transform, false);
+        GameObject newItemObject = Instantiate(_slotItemUIObject, new Vector3(0, 0, 0), Quaternion.identity);
+        newItemObject.transform.SetParent(slot.transform, false);
 
         if (_slotsGOg != null)
         {
-            shopItemSB.name = inventoryItem.name + "&" + _slotsGOg.name;
+            newItemObject.name = inventoryItem.name + "&" + _slotsGOg.name;
         }
-        else shopItemSB.name = inventoryItem.name;
+        else newItemObject.name = inventoryItem.name;
 
-        shopItemSB.AddComponent<TranslationItem>();
-        TranslationItem translationItem = shopItemSB.GetComponent<TranslationItem>();
+        newItemObject.AddComponent<TranslationItem>();
+        TranslationItem translationItem = newItemObject.GetComponent<TranslationItem>();
 
         // The source item must carry a TranslationItem; its key, case flag and value are copied so
         // the new object shows the same localized text.
@@ -117,24 +117,24 @@ public class BaseStorage : MonoBehaviour
         translationItem.translationValue = inventoryItem.GetComponent<TranslationItem>().translationValue;
 
         if(TranslationManager.instance != null)
-        	TranslationManager.instance.setSingleLocalizedValueForItem(shopItemSB.GetComponent<TranslationItem>());
+        	TranslationManager.instance.setSingleLocalizedValueForItem(newItemObject.GetComponent<TranslationItem>());
 
         InventoryItem inventoryItemProperties = inventoryItem.GetComponent<InventoryItem>();
         if(inventoryItemProperties != null){
             // Uses the type icon when there is one, or else hides the description icon so no stale
             // sprite is shown.
-            if(inventoryItemProperties._typeOfItemIcon != null && shopItemSB.GetComponent<DragHandler>() != null) {
-                shopItemSB.GetComponent<DragHandler>()._itemDescIcon.overrideSprite = inventoryItemProperties._typeOfItemIcon;
-            } else if(shopItemSB.GetComponent<DragHandler>() != null && shopItemSB.GetComponent<DragHandler>()._itemDescIcon != null) {
-                shopItemSB.GetComponent<DragHandler>()._itemDescIcon.gameObject.SetActive(false);
+            if(inventoryItemProperties._typeOfItemIcon != null && newItemObject.GetComponent<DragHandler>() != null) {
+                newItemObject.GetComponent<DragHandler>()._itemDescIcon.overrideSprite = inventoryItemProperties._typeOfItemIcon;
+            } else if(newItemObject.GetComponent<DragHandler>() != null && newItemObject.GetComponent<DragHandler>()._itemDescIcon != null) {
+                newItemObject.GetComponent<DragHandler>()._itemDescIcon.gameObject.SetActive(false);
             }
 
             // Copies the InventoryItem so stack, ID and worth travel with the UI object.
-            Util.CopyComponent<InventoryItem>(inventoryItemProperties, shopItemSB);
-            shopItemSB.GetComponentInChildren<Text>().text = translationItem.translationValue;
-            shopItemSB.GetComponent<Image>().overrideSprite = inventoryItemProperties._inventroyUI;
+            Util.CopyComponent<InventoryItem>(inventoryItemProperties, newItemObject);
+            newItemObject.GetComponentInChildren<Text>().text = translationItem.translationValue;
+            newItemObject.GetComponent<Image>().overrideSprite = inventoryItemProperties._inventroyUI;
         }
 
-        return shopItemSB;
+        return newItemObject;
     }
 }
