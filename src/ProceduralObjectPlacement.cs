@@ -131,17 +131,17 @@ public class ProceduralObjectPlacement : MonoBehaviour {
 	/// and longer than 20. For example, a terrain at x=0 with width 500 gives x in [10, 490), since
 	/// the int Range excludes its max.
 	/// </summary>
-	private GameObject spawnGO(GameObject objecT) {
+	private GameObject spawnGO(GameObject prefab) {
 		int xPos = UnityEngine.Random.Range(_terrainPosX + 10, _terrainPosX + _terrainWidth - 10);
 		int zPos = UnityEngine.Random.Range(_terrainPosZ + 10, _terrainPosZ + _terrainLength - 10);
 		// Height comes from Terrain.activeTerrain, not _terrain, so both should be the same
 		// terrain. SampleHeight is relative to the terrain, so its own height is added.
 		float yPos = Terrain.activeTerrain.SampleHeight(new Vector3(xPos, 0, zPos)) + Terrain.activeTerrain.transform.position.y;
-		if(objecT.name.Contains("Iron")) {
+		if(prefab.name.Contains("Iron")) {
 			yPos += 0.32f;
 		}
 		// Keeps the prefab's own rotation and adds a random yaw of 0 to 359 degrees.
-		return Instantiate(objecT, new Vector3(xPos, (float)yPos, zPos), objecT.transform.rotation *  Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0));
+		return Instantiate(prefab, new Vector3(xPos, yPos, zPos), prefab.transform.rotation *  Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0));
 	}
 
 	/// <summary>
