@@ -257,17 +257,17 @@ public class FirebaseAuth : MonoBehaviour
     #endregion
 
     #region createButton for each user
-    public void createNewGo(List<User> invItema)
+    public void createNewGo(List<User> users)
     {
-        foreach (User itema in invItema)
+        foreach (User user in users)
         {
             GameObject item = Instantiate(_userButton, transform.position, Quaternion.identity);
             item.transform.SetParent(userList.transform, false);
-            item.GetComponent<ButtonUI>().buttonName = itema.username;
+            item.GetComponent<ButtonUI>().buttonName = user.username;
             item.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
             {
                 FindObjectOfType<UIHelper>().buttonClickSound();
-                _userIdToVisit = itema.uiid;
+                _userIdToVisit = user.uiid;
                 SceneManager.LoadScene("MultiplayerScene");
             });
 
@@ -295,19 +295,19 @@ public class FirebaseAuth : MonoBehaviour
                     //read all childrens
                     foreach (var childSnapshot in snapshot.Children)
                     {
-                        IDictionary dictUser = (IDictionary)childSnapshot.Value;
-                        SceneData scdata = new SceneData(dictUser["itemID"].ToString(),
-                        float.Parse(dictUser["x"].ToString()),
-                        float.Parse(dictUser["y"].ToString()),
-                        float.Parse(dictUser["z"].ToString()),
-                        float.Parse(dictUser["rotx"].ToString()),
-                        float.Parse(dictUser["roty"].ToString()),
-                        float.Parse(dictUser["rotz"].ToString()));
-                        result.Add(scdata);
+                        IDictionary values = (IDictionary)childSnapshot.Value;
+                        SceneData sceneData = new SceneData(values["itemID"].ToString(),
+                        float.Parse(values["x"].ToString()),
+                        float.Parse(values["y"].ToString()),
+                        float.Parse(values["z"].ToString()),
+                        float.Parse(values["rotx"].ToString()),
+                        float.Parse(values["roty"].ToString()),
+                        float.Parse(values["rotz"].ToString()));
+                        result.Add(sceneData);
                     }
-                    foreach (SceneData scd in result)
+                    foreach (SceneData sceneData in result)
                     {
-                        spawnBuiltObjects(scd.itemID, new Vector3(scd.x, scd.y, scd.z), new Vector3(scd.rotx, scd.roty, scd.rotz), GameplayResources.buildableObjects);
+                        spawnBuiltObjects(sceneData.itemID, new Vector3(sceneData.x, sceneData.y, sceneData.z), new Vector3(sceneData.rotx, sceneData.roty, sceneData.rotz), GameplayResources.buildableObjects);
                     }
                     _loadingUI.SetActive(false);
                 }
@@ -331,24 +331,24 @@ public class FirebaseAuth : MonoBehaviour
     void spawnBuiltObjects(string objRawName, Vector3 spawnLocation, Vector3 spawnRotation, Dictionary<string, GameObject> from)
     {
         GameObject environmentFolder = GameObject.Find("Enviroment");
-        foreach (KeyValuePair<string, GameObject> gam in from)
+        foreach (KeyValuePair<string, GameObject> entry in from)
         {
-            if (gam.Key.ToLower().Contains(objRawName.ToLower()))
+            if (entry.Key.ToLower().Contains(objRawName.ToLower()))
             {
-                GameObject wxc = Instantiate(gam.Value, spawnLocation, Quaternion.Euler(spawnRotation));
-                wxc.transform.parent = environmentFolder.transform;
-                wxc.GetComponent<SaveObjectHelper>().wasBuilt = true;
-                if (wxc.GetComponent<ProducableBuilding>() != null)
+                GameObject spawnedObject = Instantiate(entry.Value, spawnLocation, Quaternion.Euler(spawnRotation));
+                spawnedObject.transform.parent = environmentFolder.transform;
+                spawnedObject.GetComponent<SaveObjectHelper>().wasBuilt = true;
+                if (spawnedObject.GetComponent<ProducableBuilding>() != null)
                 {
-                    wxc.GetComponent<ProducableBuilding>()._interactable = false;
+                    spawnedObject.GetComponent<ProducableBuilding>()._interactable = false;
                 }
-                if (wxc.GetComponent<OnBuildingInteract>() != null)
+                if (spawnedObject.GetComponent<OnBuildingInteract>() != null)
                 {
-                    wxc.GetComponent<OnBuildingInteract>()._interactable = false;
+                    spawnedObject.GetComponent<OnBuildingInteract>()._interactable = false;
                 }
-                if (wxc.GetComponent<ShopObject>() != null)
+                if (spawnedObject.GetComponent<ShopObject>() != null)
                 {
-                    wxc.GetComponent<ShopObject>()._interactable = false;
+                    spawnedObject.GetComponent<ShopObject>()._interactable = false;
                 }
                 break;
             }
@@ -376,18 +376,18 @@ public class FirebaseAuth : MonoBehaviour
                     {
                         foreach (var obj in environmentFolder.transform)
                         {
-                            GameObject gam = (obj as Transform).gameObject;
-                            if (gam != null && gam.GetComponent<Building>() != null)
+                            GameObject child = (obj as Transform).gameObject;
+                            if (child != null && child.GetComponent<Building>() != null)
                             {
                                 count++;
-                                Vector3 rot = gam.transform.rotation.eulerAngles;
-                                string[] words = gam.name.Split(char.Parse("("));
+                                Vector3 rot = child.transform.rotation.eulerAngles;
+                                string[] words = child.name.Split(char.Parse("("));
                                 string rawName = words[0];
-                                SceneData sce = new SceneData(rawName, (float)Math.Round((double)gam.transform.position.x, 2), (float)Math.Round((double)gam.transform.position.y, 2), (float)Math.Round((double)gam.transform.position.z, 2), rot.x, rot.y, rot.z);
-                                Dictionary<string, System.Object> entryValues1 = sce.ToDictionary();
-                                Dictionary<string, System.Object> childUpdates1 = new Dictionary<string, System.Object>();
-                                childUpdates1["/user-scenedata/" + _user.UserId + "/" + rawName + count] = entryValues1;
-                                dbReference.UpdateChildrenAsync(childUpdates1);
+                                SceneData sceneData = new SceneData(rawName, (float)Math.Round((double)child.transform.position.x, 2), (float)Math.Round((double)child.transform.position.y, 2), (float)Math.Round((double)child.transform.position.z, 2), rot.x, rot.y, rot.z);
+                                Dictionary<string, System.Object> entryValues = sceneData.ToDictionary();
+                                Dictionary<string, System.Object> childUpdates = new Dictionary<string, System.Object>();
+                                childUpdates["/user-scenedata/" + _user.UserId + "/" + rawName + count] = entryValues;
+                                dbReference.UpdateChildrenAsync(childUpdates);
                             }
                         }
                     }
@@ -759,15 +759,15 @@ public class FirebaseAuth : MonoBehaviour
     //gold related stuff
     void writeCreateGold(int gold)
     {
-        UserGold gol = new UserGold(gold, Game.current.spaceMoney);
-        string json = JsonUtility.ToJson(gol);
+        UserGold userGold = new UserGold(gold, Game.current.spaceMoney);
+        string json = JsonUtility.ToJson(userGold);
         dbReference.Child("user-gold").Child(_user.UserId).SetRawJsonValueAsync(json);
     }
 
     void writeGold(int gold, int spaceMoney)
     {
-        UserGold gol = new UserGold(gold, spaceMoney);
-        string json = JsonUtility.ToJson(gol);
+        UserGold userGold = new UserGold(gold, spaceMoney);
+        string json = JsonUtility.ToJson(userGold);
         dbReference.Child("user-gold").Child(_userIdToVisit).SetRawJsonValueAsync(json);
     }
 
