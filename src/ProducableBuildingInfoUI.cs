@@ -15,9 +15,9 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
     ProducableBuilding _producableBuilding;
 
     public Slider _intakeSlider;
-    LiquidContainer _intakeL;
+    LiquidContainer _intakeContainer;
     GameObject _player;
-    SaveObjectHelper _saveObjectData;
+    SaveObjectHelper _saveObjectHelper;
 
     //buttons
     public GameObject _toProduceGoUIContainer, _lowerTimeButton, _lowerTimeButtonAdd, _slotItemUIObject;
@@ -86,19 +86,19 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                 }
                 disableFirstProduceSlot();
                 _shouldShowInfo = true;
-                _saveObjectData = InteractMenuController.instance.interactingObject.GetComponent<SaveObjectHelper>();
+                _saveObjectHelper = InteractMenuController.instance.interactingObject.GetComponent<SaveObjectHelper>();
             }
         }
 
         if(_producableBuilding != null)
         {
             // A building without a container has no energy level, not the last building's.
-            _intakeL = _producableBuilding._liquidContainer;
-            if(_intakeL != null)
+            _intakeContainer = _producableBuilding._liquidContainer;
+            if(_intakeContainer != null)
             {
                 // The energy level is the container's vertical scale, 0 to 1, shown as a slider
                 // and, below, as a percentage.
-                _intakeSlider.value = _intakeL.transform.localScale.y;
+                _intakeSlider.value = _intakeContainer.transform.localScale.y;
             }
 
             if(_producableBuilding._timeToFinishProduce < _lowerTimeButton.GetComponent<LowerTimeButton>()._timeToLower)
@@ -125,7 +125,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
             _intakeSlotImg.overrideSprite = _producableBuilding._intakeSlotImg;
 
             _plantname.text = TranslationManager.instance.getSingleLocalizedValueForKey(_producableBuilding.gameObject.GetComponent<Building>().objectName);
-            _producableEnergyPercent.text = _intakeL != null ? Mathf.Round(_intakeL.transform.localScale.y * 100) + " %" : string.Empty;
+            _producableEnergyPercent.text = _intakeContainer != null ? Mathf.Round(_intakeContainer.transform.localScale.y * 100) + " %" : string.Empty;
         }
         stackInventoryItems();
     }
@@ -544,9 +544,9 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
 
         if (_shouldShowInfo)
         {
-            if(_intakeL != null)
+            if(_intakeContainer != null)
             {
-                _intakeSlider.value = _intakeL.transform.localScale.y;
+                _intakeSlider.value = _intakeContainer.transform.localScale.y;
             }
            
             if(_producableBuilding != null)
@@ -619,11 +619,11 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
         // The old slot icons are destroyed immediately, so the empty-slot checks below already see
         // the slots as cleared.
         cleanupInventoryItems();
-        if (_saveObjectData != null)
+        if (_saveObjectHelper != null)
         {
-            if (_saveObjectData._produceableEnergySource.Count > 0)
+            if (_saveObjectHelper._produceableEnergySource.Count > 0)
             {
-                foreach (string invItem in _saveObjectData._produceableEnergySource)
+                foreach (string invItem in _saveObjectHelper._produceableEnergySource)
                 {
                     foreach (KeyValuePair<string, GameObject> go in GameplayResources.allInventoryGameObjects)
                     {
@@ -638,9 +638,9 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
             }
             
             // With no queued items, the time button is hidden and both timers are reset to zero.
-            if (_saveObjectData._toProduceItems.Count > 0)
+            if (_saveObjectHelper._toProduceItems.Count > 0)
             {
-                foreach (string invItem in _saveObjectData._toProduceItems)
+                foreach (string invItem in _saveObjectHelper._toProduceItems)
                 {
                     foreach (KeyValuePair<string, GameObject> go in GameplayResources.allInventoryGameObjects)
                     {
@@ -824,7 +824,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                         {
                             // Adding the ID to the save data first keeps the slots rebuildable by
                             // stackInventoryItems.
-                            _saveObjectData._toProduceItems.Add(produce);
+                            _saveObjectHelper._toProduceItems.Add(produce);
 
                             GameObject goItem = addToSlot(go.Value, _produceSlot, _slotItemUIObject);
                             goItem.GetComponent<Button>().onClick.AddListener(
@@ -874,7 +874,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                         }
                         else if(_produceSlot2.transform.childCount < 1)
                         {
-                            _saveObjectData._toProduceItems.Add(produce);
+                            _saveObjectHelper._toProduceItems.Add(produce);
                             addToSlot(go.Value, _produceSlot2, _slotItemUIObject);
                             
                             if (_producableBuilding._animals.Length > 0)
@@ -887,7 +887,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                         }
                         else if(_produceSlot3.transform.childCount < 1)
                         {
-                            _saveObjectData._toProduceItems.Add(produce);
+                            _saveObjectHelper._toProduceItems.Add(produce);
                             addToSlot(go.Value, _produceSlot3, _slotItemUIObject);
                             if (_producableBuilding._animals.Length > 0)
                             {
@@ -1066,7 +1066,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
     {
         char splitChart = '&';
         string[] formatGO = go.name.Split(splitChart);
-        _saveObjectData._produceableEnergySource.Remove(formatGO[0]);
+        _saveObjectHelper._produceableEnergySource.Remove(formatGO[0]);
     }
 
     /// <summary>
@@ -1076,7 +1076,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
     {
         char splitChart = '&';
         string[] formatGO = go.name.Split(splitChart);
-        _saveObjectData._toProduceItems.Remove(formatGO[0]);
+        _saveObjectHelper._toProduceItems.Remove(formatGO[0]);
     }
 
     public void addObjectToEnergyContainer(GameObject go)
@@ -1086,15 +1086,15 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
         // ignored.
         if (go.name.Contains("_Player"))
         {
-            if (_intakeL != null)
+            if (_intakeContainer != null)
             {
-                if (_intakeL.transform.localScale.y <= 0.95f)
+                if (_intakeContainer.transform.localScale.y <= 0.95f)
                 {
                     InventoryItem invItem = go.GetComponent<InventoryItem>();
                     if (invItem != null)
                     {
                         // Capacity is checked again for each unit, so a stack stops at full.
-                        for (int i = 0; i < invItem._itemStack && _intakeL.transform.localScale.y <= 0.95f; i++)
+                        for (int i = 0; i < invItem._itemStack && _intakeContainer.transform.localScale.y <= 0.95f; i++)
                         {
                             char splitChart = '&';
                             string[] formatGO = go.name.Split(splitChart);
@@ -1105,7 +1105,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                             }
                             _player.GetComponent<PlayerControllerManager>()._playerInventory.removeOneObjectFromInventory(go);
                             
-                                    _intakeL.transform.localScale = new Vector3(1, _intakeL.transform.localScale.y + 0.05f, 1);
+                                    _intakeContainer.transform.localScale = new Vector3(1, _intakeContainer.transform.localScale.y + 0.05f, 1);
                             _producableBuilding._saveObjHelper._fluidIntakeSize = _producableBuilding._liquidContainer.gameObject.transform.localScale.y;
                         }
                     }
@@ -1155,20 +1155,20 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                     // building's intake type.
                     if (Game.current.inventoryItems.Contains(go.Value.name))
                     {
-                        if (_intakeL != null)
+                        if (_intakeContainer != null)
                         {
                             // Comparing the rounded percent allows a refill up to about full: 0.95
                             // shows as 95, which passes, and becomes 1.00, while 0.96 or more is
                             // refused.
-                            if (Mathf.Round(_intakeL.transform.localScale.y * 100) < 96)
+                            if (Mathf.Round(_intakeContainer.transform.localScale.y * 100) < 96)
                             {
 
                                 _player.GetComponent<PlayerControllerManager>()._playerInventory.removeOneObjectFromInventoryString(go.Value.name);
                                 // One item adds 0.05 to the container height, which is the energy
                                 // level the slider and percent text read back.
-                                _intakeL.transform.localScale = new Vector3(1, _intakeL.transform.localScale.y + 0.05f, 1);
-                                _intakeSlider.value = _intakeL.transform.localScale.y;
-                                _producableEnergyPercent.text = Mathf.Round(_intakeL.transform.localScale.y * 100) + " %";
+                                _intakeContainer.transform.localScale = new Vector3(1, _intakeContainer.transform.localScale.y + 0.05f, 1);
+                                _intakeSlider.value = _intakeContainer.transform.localScale.y;
+                                _producableEnergyPercent.text = Mathf.Round(_intakeContainer.transform.localScale.y * 100) + " %";
                             }
                             else
                             {
