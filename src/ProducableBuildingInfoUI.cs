@@ -486,8 +486,8 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
         {
             //#ff0000 //red
             // #00b200 //green
-            string msgWithColor2 = string.Format("<color=#00b200>{0} </color>", i);
-            text.text = text.text.Replace(i + " ", msgWithColor2);
+            string msgWithColor = string.Format("<color=#00b200>{0} </color>", i);
+            text.text = text.text.Replace(i + " ", msgWithColor);
         }
     }
 
@@ -590,8 +590,8 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                 {
                     // The hours field drops whole days. For example, 3725 s shows as "1 : 2 : 5",
                     // without zero padding.
-                    System.TimeSpan t = System.TimeSpan.FromSeconds(_producableBuilding._timeToFinishProduce);
-                    _timeToHarvest.text = t.Hours + " : " + t.Minutes + " : " + t.Seconds;
+                    System.TimeSpan timeLeft = System.TimeSpan.FromSeconds(_producableBuilding._timeToFinishProduce);
+                    _timeToHarvest.text = timeLeft.Hours + " : " + timeLeft.Minutes + " : " + timeLeft.Seconds;
 
                     if (_producableBuilding._liquidContainer != null && _producableBuilding._liquidContainer.transform.localScale.y < 0)
                     {
@@ -930,13 +930,13 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
         if(PlayerInventory._slotsTaken >= _player.GetComponent<PlayerControllerManager>()._playerInventory._inventorySlots)
         {
             string nameForInvItem = string.Empty;
-            foreach (KeyValuePair<string, GameObject> go1 in GameplayResources.allInventoryGameObjects)
+            foreach (KeyValuePair<string, GameObject> entry in GameplayResources.allInventoryGameObjects)
             {
-                if (go1.Value.GetComponent<InventoryItem>() != null)
+                if (entry.Value.GetComponent<InventoryItem>() != null)
                 {
-                    if (go1.Value.GetComponent<InventoryItem>()._inventoryItemID.Equals(go.GetComponent<InventoryItem>()._inventoryItemID))
+                    if (entry.Value.GetComponent<InventoryItem>()._inventoryItemID.Equals(go.GetComponent<InventoryItem>()._inventoryItemID))
                     {
-                        nameForInvItem = go1.Key;
+                        nameForInvItem = entry.Key;
                         break;
                     }
                 }
@@ -959,18 +959,18 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                     }
 
                 }
-                foreach (KeyValuePair<string, GameObject> go1 in GameplayResources.allInventoryGameObjects)
+                foreach (KeyValuePair<string, GameObject> entry in GameplayResources.allInventoryGameObjects)
                 {
-                    if (go1.Key.Equals(nameForInvItem))
+                    if (entry.Key.Equals(nameForInvItem))
                     {
-                        InventoryItem i = go1.Value.GetComponent<InventoryItem>();
+                        InventoryItem inventoryItem = entry.Value.GetComponent<InventoryItem>();
 
                         // When all inventory slots are full, the item can still be taken if an
                         // existing stack of it has room. With a max stack of 10: a count of 23
                         // gives fits 2, taken 20, leftover 3, so there is room; a count of 20
                         // gives leftover 0 and is refused; a count of 7 gives fits 0 and is
                         // allowed.
-                        int fits = countOfEachType[nameForInvItem] / i._itemMaxStack;
+                        int fits = countOfEachType[nameForInvItem] / inventoryItem._itemMaxStack;
 
                         if(fits == 0)
                         {
@@ -978,7 +978,7 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
                         }
                         else
                         {
-                            int takenalready = fits * i._itemMaxStack;
+                            int takenalready = fits * inventoryItem._itemMaxStack;
                             int leftover = countOfEachType[nameForInvItem] - takenalready;
 
                             if(leftover == 0)
