@@ -1064,9 +1064,8 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
     /// </summary>
     public void removeOneObjectFromIntake(GameObject go)
     {
-        char splitChart = '&';
-        string[] formatGO = go.name.Split(splitChart);
-        _saveObjectHelper._produceableEnergySource.Remove(formatGO[0]);
+        string[] nameParts = go.name.Split('&');
+        _saveObjectHelper._produceableEnergySource.Remove(nameParts[0]);
     }
 
     /// <summary>
@@ -1074,9 +1073,8 @@ public class ProducableBuildingInfoUI : BaseStorage, IHasChanged
     /// </summary>
     public void removeOneObjectFromProduce(GameObject go)
     {
-        char splitChart = '&';
-        string[] formatGO = go.name.Split(splitChart);
-        _saveObjectHelper._toProduceItems.Remove(formatGO[0]);
+        string[] nameParts = go.name.Split('&');
+        _saveObjectHelper._toProduceItems.Remove(nameParts[0]);
     }
 
     public void addObjectToEnergyContainer(GameObject go)
