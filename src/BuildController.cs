@@ -90,7 +90,7 @@ public class BuildController : MonoBehaviour
 					}
 				}
 			}
-			Vector3 vector = new Vector3(_buildStartPosition.position.x + buildableObject.Value.GetComponent<Building>().buildOffset.x, _buildStartPosition.position.y + buildableObject.Value.GetComponent<Building>().buildOffset.y, _buildStartPosition.position.z + 2f + buildableObject.Value.GetComponent<Building>().buildOffset.z);
+			Vector3 spawnPosition = new Vector3(_buildStartPosition.position.x + buildableObject.Value.GetComponent<Building>().buildOffset.x, _buildStartPosition.position.y + buildableObject.Value.GetComponent<Building>().buildOffset.y, _buildStartPosition.position.z + 2f + buildableObject.Value.GetComponent<Building>().buildOffset.z);
 			// A nonzero x means a piece was placed earlier in this session; cancleUI resets it to
 			// zero. The next copy spawns 1.85 units along x from it, and raycast follow stays off
 			// so it is not pulled back to the screen centre.
@@ -102,7 +102,7 @@ public class BuildController : MonoBehaviour
 			}
 			else
 			{
-				_spawned = Object.Instantiate(buildableObject.Value, vector, buildableObject.Value.transform.rotation);
+				_spawned = Object.Instantiate(buildableObject.Value, spawnPosition, buildableObject.Value.transform.rotation);
 				_shouldRaycast = true;
 			}
 			// Kept kinematic while previewed so physics does not move it; setIsBuilt turns physics
@@ -164,15 +164,15 @@ public class BuildController : MonoBehaviour
 
 		Vector3 camPos = Camera.main.transform.position;
 
-		if (Physics.Linecast(camPos, tPos, out RaycastHit massiv, layerMask))
+		if (Physics.Linecast(camPos, tPos, out RaycastHit hit, layerMask))
 		{
 			// Only the terrain or floors move the preview; a hit on anything else leaves it where
 			// it is.
-			if (massiv.collider.name.Equals("Terrain") || massiv.collider.name.Contains("Floor"))
+			if (hit.collider.name.Equals("Terrain") || hit.collider.name.Contains("Floor"))
 			{
-				Vector3 vector = new Vector3(massiv.point.x + _spawned.GetComponent<Building>().buildOffset.x,
-					massiv.point.y + _spawned.GetComponent<Building>().buildOffset.y + 0.025f,
-					massiv.point.z + 2f + _spawned.GetComponent<Building>().buildOffset.z);
+				Vector3 vector = new Vector3(hit.point.x + _spawned.GetComponent<Building>().buildOffset.x,
+					hit.point.y + _spawned.GetComponent<Building>().buildOffset.y + 0.025f,
+					hit.point.z + 2f + _spawned.GetComponent<Building>().buildOffset.z);
 				_spawned.transform.position = vector;
 			}
 		}
@@ -184,33 +184,33 @@ public class BuildController : MonoBehaviour
 		// Rounded, since the angle read back from the rotation can be off by a float error; the
 		// comparisons step through 0→90→180→270→0. Unity reads a set value of -90 back as 270,
 		// which the last branch handles. Any other angle is left unchanged.
-		float num = Mathf.Round(_spawned.transform.localEulerAngles.y);
-		if (num == 0f)
+		float angle = Mathf.Round(_spawned.transform.localEulerAngles.y);
+		if (angle == 0f)
 		{
-			num = 90f;
+			angle = 90f;
 		}
-		else if (num == 90f)
+		else if (angle == 90f)
 		{
-			num = 180f;
+			angle = 180f;
 		}
-		else if (num == 180f)
+		else if (angle == 180f)
 		{
-			num = -90f;
+			angle = -90f;
 		}
-		else if (num == 270f)
+		else if (angle == 270f)
 		{
-			num = 0f;
+			angle = 0f;
 		}
 		// Icons are counter-rotated by the building's yaw so they keep a fixed world orientation.
 		if (_spawned.GetComponent<Building>()._produceIcon != null)
 		{
-			_spawned.GetComponent<Building>()._produceIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.x, 0f - num, _spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.z);
+			_spawned.GetComponent<Building>()._produceIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.x, 0f - angle, _spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.z);
 		}
 		if (_spawned.GetComponent<Building>()._minimapIcon != null)
 		{
-			_spawned.GetComponent<Building>()._minimapIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.x, 0f - num, _spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.z);
+			_spawned.GetComponent<Building>()._minimapIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.x, 0f - angle, _spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.z);
 		}
-		_spawned.transform.localEulerAngles = new Vector3(_spawned.transform.eulerAngles.x, num, _spawned.transform.eulerAngles.z);
+		_spawned.transform.localEulerAngles = new Vector3(_spawned.transform.eulerAngles.x, angle, _spawned.transform.eulerAngles.z);
 	}
 
 	public void setIsBuilt()
@@ -256,10 +256,10 @@ public class BuildController : MonoBehaviour
 		_previousBuiltGO = _spawned.transform.position;
 		_spawned.transform.SetParent(_enviroment.transform, worldPositionStays: true);
 		_spawned.GetComponent<Building>().setIsBuild();
-		ShipShopController component = _spawned.GetComponent<ShipShopController>();
-		if (component != null)
+		ShipShopController shipShop = _spawned.GetComponent<ShipShopController>();
+		if (shipShop != null)
 		{
-			component.spawnLandingZone();
+			shipShop.spawnLandingZone();
 		}
 		// These are cleared before cancleUI may run, so cancleUI does not destroy the building
 		// just placed.
@@ -271,7 +271,7 @@ public class BuildController : MonoBehaviour
 		// Items are removed one at a time, as many as each resource needs.
 		foreach (KeyValuePair<GameObject, int> item in _craftableBuildableInfoUI._resourcesForBuilding)
 		{
-			for (int num = 0; num < item.Value; num++)
+			for (int i = 0; i < item.Value; i++)
 			{
 				_player.GetComponent<PlayerControllerManager>()._playerInventory.removeOneObjectFromInventory(item.Key);
 			}
