@@ -75,14 +75,12 @@ public class BuildController : MonoBehaviour
 			// Only built, unoccupied snap points are shown as targets for "Snap" pieces.
 			if (buildableObject.Value.name.Contains("Snap"))
 			{
-				SnapCollider[] array = Object.FindObjectsOfType<SnapCollider>();
-				foreach (SnapCollider snapCollider in array)
+				foreach (SnapCollider snapCollider in Object.FindObjectsOfType<SnapCollider>())
 				{
 					if (!snapCollider.hasChild && snapCollider._building.GetComponent<SaveObjectHelper>().wasBuilt)
 					{
 						snapCollider.gameObject.GetComponent<Renderer>().enabled = true;
-						Collider[] components = snapCollider.gameObject.GetComponents<Collider>();
-						foreach (Collider collider in components)
+						foreach (Collider collider in snapCollider.gameObject.GetComponents<Collider>())
 						{
 							collider.enabled = true;
 						}
@@ -96,8 +94,7 @@ public class BuildController : MonoBehaviour
 			// so it is not pulled back to the screen centre.
 			if (_previousBuiltGO.x != 0f)
 			{
-				Vector3 vector2 = new Vector3(_previousBuiltGO.x + 1.85f, _previousBuiltGO.y, _previousBuiltGO.z);
-				_spawned = Object.Instantiate(buildableObject.Value, vector2, buildableObject.Value.transform.rotation);
+				_spawned = Object.Instantiate(buildableObject.Value, new Vector3(_previousBuiltGO.x + 1.85f, _previousBuiltGO.y, _previousBuiltGO.z), buildableObject.Value.transform.rotation);
 				_shouldRaycast = false;
 			}
 			else
@@ -149,7 +146,7 @@ public class BuildController : MonoBehaviour
 		}
 		// The preview follows the ground only until the player nudges it or while a chained copy
 		// is placed.
-		if (!(_spawned != null) || !_shouldRaycast)
+		if (_spawned == null || !_shouldRaycast)
 		{
 			return;
 		}
@@ -170,10 +167,9 @@ public class BuildController : MonoBehaviour
 			// it is.
 			if (hit.collider.name.Equals("Terrain") || hit.collider.name.Contains("Floor"))
 			{
-				Vector3 vector = new Vector3(hit.point.x + _spawned.GetComponent<Building>().buildOffset.x,
+				_spawned.transform.position = new Vector3(hit.point.x + _spawned.GetComponent<Building>().buildOffset.x,
 					hit.point.y + _spawned.GetComponent<Building>().buildOffset.y + 0.025f,
 					hit.point.z + 2f + _spawned.GetComponent<Building>().buildOffset.z);
-				_spawned.transform.position = vector;
 			}
 		}
 
@@ -204,11 +200,11 @@ public class BuildController : MonoBehaviour
 		// Icons are counter-rotated by the building's yaw so they keep a fixed world orientation.
 		if (_spawned.GetComponent<Building>()._produceIcon != null)
 		{
-			_spawned.GetComponent<Building>()._produceIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.x, 0f - angle, _spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.z);
+			_spawned.GetComponent<Building>()._produceIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.x, -angle, _spawned.GetComponent<Building>()._produceIcon.transform.eulerAngles.z);
 		}
 		if (_spawned.GetComponent<Building>()._minimapIcon != null)
 		{
-			_spawned.GetComponent<Building>()._minimapIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.x, 0f - angle, _spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.z);
+			_spawned.GetComponent<Building>()._minimapIcon.transform.localEulerAngles = new Vector3(_spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.x, -angle, _spawned.GetComponent<Building>()._minimapIcon.transform.eulerAngles.z);
 		}
 		_spawned.transform.localEulerAngles = new Vector3(_spawned.transform.eulerAngles.x, angle, _spawned.transform.eulerAngles.z);
 	}
@@ -229,14 +225,12 @@ public class BuildController : MonoBehaviour
 		Game.current.character.characterXP += 20;
 		if (_spawned.name.Contains("Snap"))
 		{
-			SnapCollider[] array = Object.FindObjectsOfType<SnapCollider>();
-			foreach (SnapCollider snapCollider in array)
+			foreach (SnapCollider snapCollider in Object.FindObjectsOfType<SnapCollider>())
 			{
 				if (!snapCollider.hasChild && snapCollider._building.GetComponent<SaveObjectHelper>().wasBuilt)
 				{
 					snapCollider.gameObject.GetComponent<Renderer>().enabled = true;
-					Collider[] components = snapCollider.gameObject.GetComponents<Collider>();
-					foreach (Collider collider in components)
+					foreach (Collider collider in snapCollider.gameObject.GetComponents<Collider>())
 					{
 						collider.enabled = true;
 					}
@@ -305,13 +299,11 @@ public class BuildController : MonoBehaviour
 		}
 		_buildUI.SetActive(value: false);
 		_gridUI.SetActive(value: false);
-		SnapCollider[] array = Object.FindObjectsOfType<SnapCollider>();
-		foreach (SnapCollider snapCollider in array)
+		foreach (SnapCollider snapCollider in Object.FindObjectsOfType<SnapCollider>())
 		{
 			// Hides every snap point, built or not, until the next "Snap" piece is chosen.
 			snapCollider.gameObject.GetComponent<MeshRenderer>().enabled = false;
-			Collider[] components = snapCollider.gameObject.GetComponents<Collider>();
-			foreach (Collider collider in components)
+			foreach (Collider collider in snapCollider.gameObject.GetComponents<Collider>())
 			{
 				collider.enabled = false;
 			}
