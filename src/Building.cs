@@ -30,8 +30,7 @@ public class Building : MonoBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.Find("_BuildController");
-		_buildController = gameObject.GetComponent<BuildController>();
+		_buildController = GameObject.Find("_BuildController").GetComponent<BuildController>();
 		if (GetComponent<SaveObjectHelper>().wasBuilt)
 		{
 			// Buildings already marked as built, such as ones loaded from a save, clear their
@@ -40,11 +39,11 @@ public class Building : MonoBehaviour
 		}
 		if (_produceIcon != null)
 		{
-			_produceIcon.transform.localEulerAngles = new Vector3(_produceIcon.transform.eulerAngles.x, 0f - base.transform.eulerAngles.y, _produceIcon.transform.eulerAngles.z);
+			_produceIcon.transform.localEulerAngles = new Vector3(_produceIcon.transform.eulerAngles.x, -base.transform.eulerAngles.y, _produceIcon.transform.eulerAngles.z);
 		}
 		if (_minimapIcon != null)
 		{
-			_minimapIcon.transform.localEulerAngles = new Vector3(_minimapIcon.transform.eulerAngles.x, 0f - base.transform.eulerAngles.y, _minimapIcon.transform.eulerAngles.z);
+			_minimapIcon.transform.localEulerAngles = new Vector3(_minimapIcon.transform.eulerAngles.x, -base.transform.eulerAngles.y, _minimapIcon.transform.eulerAngles.z);
 		}
 	}
 
@@ -61,7 +60,7 @@ public class Building : MonoBehaviour
 	/// </summary>
 	private void OnTriggerEnter(Collider other)
 	{
-		if (_shouldCheckCollision && !GetComponent<SaveObjectHelper>().wasBuilt && !(other.GetComponent<SnapCollider>() != null) && GetComponent<Renderer>() != null)
+		if (_shouldCheckCollision && !GetComponent<SaveObjectHelper>().wasBuilt && other.GetComponent<SnapCollider>() == null && GetComponent<Renderer>() != null)
 		{
 			GetComponent<Renderer>().material = _buildController._notAbleToBuildMaterial;
 			_notAbleToBuild = true;
@@ -70,7 +69,7 @@ public class Building : MonoBehaviour
 
 	private void OnTriggerStay(Collider other)
 	{
-		if (_shouldCheckCollision && !GetComponent<SaveObjectHelper>().wasBuilt && !(other.GetComponent<SnapCollider>() != null) && GetComponent<Renderer>() != null)
+		if (_shouldCheckCollision && !GetComponent<SaveObjectHelper>().wasBuilt && other.GetComponent<SnapCollider>() == null && GetComponent<Renderer>() != null)
 		{
 			GetComponent<Renderer>().material = _buildController._notAbleToBuildMaterial;
 			_notAbleToBuild = true;
