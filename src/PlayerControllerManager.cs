@@ -54,9 +54,9 @@ public class PlayerControllerManager : MonoBehaviour
             if(beacon != null)
             {
                 // Placed 2 units above the beacon so the controller does not start inside it.
-                Vector3 vector = new Vector3(beacon.transform.position.x,beacon.transform.position.y+2f,beacon.transform.position.z);
-                transform.position = vector;
-                _mainCameraGo.transform.position = vector;
+                Vector3 spawnPosition = new Vector3(beacon.transform.position.x,beacon.transform.position.y+2f,beacon.transform.position.z);
+                transform.position = spawnPosition;
+                _mainCameraGo.transform.position = spawnPosition;
                 WorldMapController._checkSpawnPoint = false;
             }
             
@@ -96,12 +96,12 @@ public class PlayerControllerManager : MonoBehaviour
             {
                 if (CnControls.SimpleJoystick.isDraging)
                 {
-                    Vector3 tmpVector = new Vector3(CnControls.CnInputManager.GetAxis("Horizontal"), CnControls.CnInputManager.GetAxis("Vertical"));
+                    Vector3 stickInput = new Vector3(CnControls.CnInputManager.GetAxis("Horizontal"), CnControls.CnInputManager.GetAxis("Vertical"));
                     Vector3 tmpVectorMove = Vector3.zero;
 
                     // Tiny stick deflections are ignored so the character does not turn or play
                     // footsteps on jitter.
-                    if (tmpVector.sqrMagnitude > 0.001f)
+                    if (stickInput.sqrMagnitude > 0.001f)
                     {
                         _anim.ResetTrigger("pickUp");
                         _anim.SetBool("blend", false);
@@ -109,13 +109,13 @@ public class PlayerControllerManager : MonoBehaviour
                         // Joystick input is turned into camera-relative direction, flattened onto
                         // the ground plane and normalised so speed does not depend on camera
                         // pitch.
-                        tmpVectorMove = _mainCameraTransform.TransformDirection(tmpVector);
+                        tmpVectorMove = _mainCameraTransform.TransformDirection(stickInput);
                         tmpVectorMove.y = 0;
                         tmpVectorMove.Normalize();
                         _transform.forward = tmpVectorMove;
                         if (_characterController.isGrounded)
                         {
-                            if (tmpVector.sqrMagnitude > 0.001f)
+                            if (stickInput.sqrMagnitude > 0.001f)
                             {
                                 // One footstep roughly every 0.5 s of grounded walking, with a
                                 // random pitch between 0.8 and 1.1.
@@ -143,7 +143,7 @@ public class PlayerControllerManager : MonoBehaviour
                         {
                             _anim.SetBool("isWalking",false);
                             _anim.SetBool("blend",true);
-                            move(tmpVector.x, tmpVector.y);
+                            move(stickInput.x, stickInput.y);
                             _transform.LookAt(_targetTransform);
                         }
                     }
@@ -249,8 +249,8 @@ public class PlayerControllerManager : MonoBehaviour
                             else
                             {
                                 int tmpFactoredNumber = tmpFactor * tmpInvItem._itemMaxStack;
-                                int tmpDivider = inventoryCountArray[foundItem] - tmpFactoredNumber;
-                                if (tmpDivider == 0)
+                                int remainder = inventoryCountArray[foundItem] - tmpFactoredNumber;
+                                if (remainder == 0)
                                 {
                                     NotificationController.Instance.showNotification(TranslationManager.instance.getSingleLocalizedValueForKey("inventory.full.label"));
                                     return;
