@@ -78,27 +78,27 @@ public class PlayerInventory : BaseStorage, IHasChanged
                     var invItem = dbResult.Value.GetComponent<InventoryItem>();
                     // Integer division, so this is the number of full stacks, not a remainder: 7
                     // items with max stack 5 gives 1.
-                    var remainder = item.Value / invItem._itemMaxStack;
+                    var fullStacks = item.Value / invItem._itemMaxStack;
                     // Fewer items than one full stack still take one slot: 3 of max 5 gives 0 + 1
                     // = 1.
-                    if (remainder == 0)
+                    if (fullStacks == 0)
                     {
-                        _slotsTaken += remainder + 1;
+                        _slotsTaken += fullStacks + 1;
                     }
                     else
                     {
-                        var remainderRounded = remainder * invItem._itemMaxStack;
+                        var itemsInFullStacks = fullStacks * invItem._itemMaxStack;
                         // Items left over after the full stacks: 7 - 1 * 5 = 2, so one more slot
                         // is added for 2 slots in all; 10 of max 5 leaves 0 and counts exactly 2.
-                        var diff = item.Value - remainderRounded;
+                        var leftover = item.Value - itemsInFullStacks;
 
-                        if (diff == 0)
+                        if (leftover == 0)
                         {
-                            _slotsTaken += remainder;
+                            _slotsTaken += fullStacks;
                         }
                         else
                         {
-                            _slotsTaken += remainder + 1;       
+                            _slotsTaken += fullStacks + 1;       
                         }
                     }
                     
