@@ -212,9 +212,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
 
     void deselectItem()
     {
-        SlotHandler[] slotItems = FindObjectsOfType<SlotHandler>();
-
-        foreach (var aSlot in slotItems)
+        foreach (var aSlot in FindObjectsOfType<SlotHandler>())
         {
             aSlot.setNotSelected();
         }
@@ -277,9 +275,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
     {
         stackInventoryItems();
         
-        SlotHandler[] slotItems = FindObjectsOfType<SlotHandler>();
-
-        foreach (var aSlot in slotItems)
+        foreach (var aSlot in FindObjectsOfType<SlotHandler>())
         {
             aSlot.setNotSelected();
         }
@@ -504,9 +500,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
     public void deleteSelectedItem()
     {
         // Removes every selected item from the counts, then clears all slot selections.
-        DragHandler[] dragItems = FindObjectsOfType<DragHandler>();
-
-        foreach (var aDrag in dragItems)
+        foreach (var aDrag in FindObjectsOfType<DragHandler>())
         {
             // Check if any of the items is selected
             if (aDrag.itemSelected)
@@ -522,9 +516,7 @@ public class PlayerInventory : BaseStorage, IHasChanged
             }
         }
         
-        SlotHandler[] slotItems = FindObjectsOfType<SlotHandler>();
-
-        foreach (var aSlot in slotItems)
+        foreach (var aSlot in FindObjectsOfType<SlotHandler>())
         {
             aSlot.setNotSelected();
         }
