@@ -98,14 +98,14 @@ public class ProducableBuilding : MonoBehaviour, IPointerClickHandler
         {
             // Converts offline time to fluid used. For example, 30000 s gives 30000/150/2 = 100,
             // rounded and times 0.01 = 1.0 of tank. This matches lowerEnergy's 0.01 per 300 s.
-            float intakeSizeInSeconds = Game.current.minusElapsedTime / 150 / 2; // 2 is the efficiency
+            float drainSteps = Game.current.minusElapsedTime / 150 / 2; // 2 is the efficiency
             float fluidIntakeSizeSimple = _saveObjHelper._fluidIntakeSize;
-            float intakeSizeinSecondsSimple = (Mathf.Round(intakeSizeInSeconds) * 0.01f);
+            float fluidUsed = (Mathf.Round(drainSteps) * 0.01f);
 
             // The tank outlasts the absence, so the full elapsed time counts toward production.
-            if (fluidIntakeSizeSimple > intakeSizeinSecondsSimple)
+            if (fluidIntakeSizeSimple > fluidUsed)
             {
-                _saveObjHelper._fluidIntakeSize -= intakeSizeinSecondsSimple;
+                _saveObjHelper._fluidIntakeSize -= fluidUsed;
                 _timeToFinishProduce -= Game.current.minusElapsedTime;
                 _saveObjHelper._plantTimer -= Game.current.minusElapsedTime;
             }
