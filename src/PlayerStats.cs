@@ -69,9 +69,7 @@ public class PlayerStats : MonoBehaviour
         string tmpItem = inventoryItem;
         if (tmpItem.Contains("&"))
         {
-            char delimiter = '&';
-            string[] tmpArray = tmpItem.Split(delimiter);
-            tmpItem = tmpArray[0];
+            tmpItem = tmpItem.Split('&')[0];
         }
         foreach (KeyValuePair<string, GameObject> item in GameplayResources.allInventoryGameObjects)
         {
@@ -162,134 +160,134 @@ public class PlayerStats : MonoBehaviour
     /// </summary>
     private int getXpToLevel()
     {
-        int tmpInt = 0;
+        int xpToLevel = 0;
         switch (Game.current.character.characterLevel)
         {
             case 1:
-                tmpInt = 200;
+                xpToLevel = 200;
                 break;
             case 2:
-                tmpInt = 400;
+                xpToLevel = 400;
                 break;
             case 3:
-                tmpInt = 600;
+                xpToLevel = 600;
                 break;
             case 4:
-                tmpInt = 800;
+                xpToLevel = 800;
                 break;
             case 5:
-                tmpInt = 1000;
+                xpToLevel = 1000;
                 break;
             case 6:
-                tmpInt = 1200;
+                xpToLevel = 1200;
                 break;
             case 7:
-                tmpInt = 1400;
+                xpToLevel = 1400;
                 break;
             case 8:
-                tmpInt = 1600;
+                xpToLevel = 1600;
                 break;
             case 9:
-                tmpInt = 1800;
+                xpToLevel = 1800;
                 break;
             case 10:
-                tmpInt = 2000;
+                xpToLevel = 2000;
                 break;
             case 11:
-                tmpInt = 2200;
+                xpToLevel = 2200;
                 break;
             case 12:
-                tmpInt = 2400;
+                xpToLevel = 2400;
                 break;
             case 13:
-                tmpInt = 2600;
+                xpToLevel = 2600;
                 break;
             case 14:
-                tmpInt = 2800;
+                xpToLevel = 2800;
                 break;
             case 15:
-                tmpInt = 3000;
+                xpToLevel = 3000;
                 break;
             case 16:
-                tmpInt = 3200;
+                xpToLevel = 3200;
                 break;
             case 17:
-                tmpInt = 3400;
+                xpToLevel = 3400;
                 break;
             case 18:
-                tmpInt = 3600;
+                xpToLevel = 3600;
                 break;
             case 19:
-                tmpInt = 3800;
+                xpToLevel = 3800;
                 break;
             case 20:
-                tmpInt = 4000;
+                xpToLevel = 4000;
                 break;
             case 21:
-                tmpInt = 4200;
+                xpToLevel = 4200;
                 break;
             case 22:
-                tmpInt = 4400;
+                xpToLevel = 4400;
                 break;
             case 23:
-                tmpInt = 4600;
+                xpToLevel = 4600;
                 break;
             case 24:
-                tmpInt = 4800;
+                xpToLevel = 4800;
                 break;
             case 25:
-                tmpInt = 5000;
+                xpToLevel = 5000;
                 break;
             case 26:
-                tmpInt = 5200;
+                xpToLevel = 5200;
                 break;
             case 27:
-                tmpInt = 5400;
+                xpToLevel = 5400;
                 break;
             case 28:
-                tmpInt = 5600;
+                xpToLevel = 5600;
                 break;
             case 29:
-                tmpInt = 5800;
+                xpToLevel = 5800;
                 break;
             case 30:
-                tmpInt = 6000;
+                xpToLevel = 6000;
                 break;
             case 31:
-                tmpInt = 6200;
+                xpToLevel = 6200;
                 break;
             case 32:
-                tmpInt = 6400;
+                xpToLevel = 6400;
                 break;
             case 33:
-                tmpInt = 6600;
+                xpToLevel = 6600;
                 break;
             case 34:
-                tmpInt = 6800;
+                xpToLevel = 6800;
                 break;
             case 35:
-                tmpInt = 7000;
+                xpToLevel = 7000;
                 break;
             case 36:
-                tmpInt = 7200;
+                xpToLevel = 7200;
                 break;
             case 37:
-                tmpInt = 7400;
+                xpToLevel = 7400;
                 break;
             case 38:
-                tmpInt = 7600;
+                xpToLevel = 7600;
                 break;
             case 39:
-                tmpInt = 7800;
+                xpToLevel = 7800;
                 break;
             case 40:
-                tmpInt = 8000;
+                xpToLevel = 8000;
                 break;
             default:
-                tmpInt = 999999999;
+                xpToLevel = 999999999;
                 break;
         }
-        return tmpInt;
+        return xpToLevel;
     }
 
     /// <summary>
