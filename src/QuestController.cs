@@ -87,7 +87,7 @@ public class QuestController : MonoBehaviour {
     }
 
     private void createStoredQuestItem(int i, QuestItemData questItem) {
-        GameObject questListItem = (GameObject)Instantiate(_questListUIGO, transform.position, Quaternion.identity);
+        GameObject questListItem = Instantiate(_questListUIGO, transform.position, Quaternion.identity);
         questListItem.transform.SetParent(_questList.transform, false);
 
         QuestUIListItem questUIListItem = questListItem.GetComponent<QuestUIListItem>();
@@ -131,7 +131,7 @@ public class QuestController : MonoBehaviour {
     }
 
     private void createQuestItem(int i) {
-        GameObject questListItem = (GameObject)Instantiate(_questListUIGO, transform.position, Quaternion.identity);
+        GameObject questListItem = Instantiate(_questListUIGO, transform.position, Quaternion.identity);
         questListItem.transform.SetParent(_questList.transform, false);
 
         QuestUIListItem questUIListItem = questListItem.GetComponent<QuestUIListItem>();
@@ -237,30 +237,30 @@ public class QuestController : MonoBehaviour {
     /// refreshed first, since another completed quest may have taken the items they counted.
     /// </summary>
     public void completeQuest(GameObject questListItem) {
-        QuestUIListItem qErr = questListItem.GetComponent<QuestUIListItem>();
-        QuestItemData questItem = Game.current.questItems.Find(q => q._questIndex == qErr._questIndex);
+        QuestUIListItem questUIListItem = questListItem.GetComponent<QuestUIListItem>();
+        QuestItemData questItem = Game.current.questItems.Find(q => q._questIndex == questUIListItem._questIndex);
         foreach(GameObject iObj in _possibleQuestItems) {
             InventoryItem iItem = iObj.GetComponent<InventoryItem>();
-            if(iItem._inventoryItemID.Equals(questItem._questItem1)) setQuestItemOwnedValue(qErr._questItem1Text, iItem, qErr._questItem1Req);
-            if(iItem._inventoryItemID.Equals(questItem._questItem2)) setQuestItemOwnedValue(qErr._questItem2Text, iItem, qErr._questItem2Req);
-            if(iItem._inventoryItemID.Equals(questItem._questItem3)) setQuestItemOwnedValue(qErr._questItem3Text, iItem, qErr._questItem3Req);
+            if(iItem._inventoryItemID.Equals(questItem._questItem1)) setQuestItemOwnedValue(questUIListItem._questItem1Text, iItem, questUIListItem._questItem1Req);
+            if(iItem._inventoryItemID.Equals(questItem._questItem2)) setQuestItemOwnedValue(questUIListItem._questItem2Text, iItem, questUIListItem._questItem2Req);
+            if(iItem._inventoryItemID.Equals(questItem._questItem3)) setQuestItemOwnedValue(questUIListItem._questItem3Text, iItem, questUIListItem._questItem3Req);
         }
-        if(!qErr._questItem1Text.text.Contains("<color=#ff0000>")
-            && !qErr._questItem2Text.text.Contains("<color=#ff0000>")
-            && !qErr._questItem3Text.text.Contains("<color=#ff0000>")) {
+        if(!questUIListItem._questItem1Text.text.Contains("<color=#ff0000>")
+            && !questUIListItem._questItem2Text.text.Contains("<color=#ff0000>")
+            && !questUIListItem._questItem3Text.text.Contains("<color=#ff0000>")) {
             foreach (QuestItemData qData in Game.current.questItems) {
-                if(qData._questIndex == qErr._questIndex) {
+                if(qData._questIndex == questUIListItem._questIndex) {
                     // Removing from the list being iterated is only allowed because the loop
                     // breaks right after.
                     Game.current.questItems.Remove(qData);
                     Game.current.playerGold += qData._gold;
 
-                    foreach (GameObject ii in _possibleQuestItems) {
-                        if (ii.GetComponent<InventoryItem>()._inventoryItemID == qData._questItem1) {
+                    foreach (GameObject iObj in _possibleQuestItems) {
+                        if (iObj.GetComponent<InventoryItem>()._inventoryItemID == qData._questItem1) {
                             // Removes one matching name per required unit, then breaks out before
                             // the list changes under the enumerator.
                             foreach (string s in Game.current.inventoryItems) {
-                                if (s.Equals(ii.gameObject.name)) {
+                                if (s.Equals(iObj.gameObject.name)) {
                                     for (int i = 0; i < qData._questItem1Req; i++) {
                                         Game.current.inventoryItems.Remove(s);
                                     }
@@ -270,10 +270,10 @@ public class QuestController : MonoBehaviour {
                             break;
                         }
                     }
-                    foreach (GameObject ii in _possibleQuestItems) {
-                        if (ii.GetComponent<InventoryItem>()._inventoryItemID == qData._questItem2) {
+                    foreach (GameObject iObj in _possibleQuestItems) {
+                        if (iObj.GetComponent<InventoryItem>()._inventoryItemID == qData._questItem2) {
                             foreach (string s in Game.current.inventoryItems) {
-                                if (s.Equals(ii.gameObject.name)) {
+                                if (s.Equals(iObj.gameObject.name)) {
                                     for (int i = 0; i < qData._questItem2Req; i++) {
                                         Game.current.inventoryItems.Remove(s);
                                     }
@@ -283,10 +283,10 @@ public class QuestController : MonoBehaviour {
                             break;
                         }
                     }
-                    foreach (GameObject ii in _possibleQuestItems) {
-                        if (ii.GetComponent<InventoryItem>()._inventoryItemID == qData._questItem3) {
+                    foreach (GameObject iObj in _possibleQuestItems) {
+                        if (iObj.GetComponent<InventoryItem>()._inventoryItemID == qData._questItem3) {
                             foreach (string s in Game.current.inventoryItems) {
-                                if (s.Equals(ii.gameObject.name)) {
+                                if (s.Equals(iObj.gameObject.name)) {
                                     for (int i = 0; i < qData._questItem3Req; i++) {
                                         Game.current.inventoryItems.Remove(s);
                                     }
