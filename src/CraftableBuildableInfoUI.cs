@@ -165,8 +165,7 @@ public class CraftableBuildableInfoUI : MonoBehaviour
                     }
                     // Cuts the trailing ", " from the last entry; "Iron 3 / 4, " becomes "Iron 3 /
                     // 4".
-                    string s = result.ToString().Remove(Mathf.Max(result.Length - 2, 0));
-                    _itemResources.text = s;
+                    _itemResources.text = result.ToString().Remove(Mathf.Max(result.Length - 2, 0));
                     
                     // The colour tags are put in by text replacement of "count ". Two resources
                     // with the same held count get the same replacement, and a count matching
