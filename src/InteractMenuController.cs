@@ -157,8 +157,7 @@ public class InteractMenuController : MonoBehaviour
     /// all the show methods.
     /// </summary>
     public void closeUI() {
-        DragHandler[] objects = FindObjectsOfType<DragHandler>();
-        foreach (DragHandler item in objects)
+        foreach (DragHandler item in FindObjectsOfType<DragHandler>())
         {
             if (item.itemSelected)
             {
@@ -179,8 +178,7 @@ public class InteractMenuController : MonoBehaviour
     /// carried into the next panel.
     /// </summary>
     private void closeAccessUI() {
-        DragHandler[] objects = FindObjectsOfType<DragHandler>();
-        foreach (DragHandler item in objects)
+        foreach (DragHandler item in FindObjectsOfType<DragHandler>())
         {
             if (item.itemSelected)
             {
@@ -226,8 +224,8 @@ public class InteractMenuController : MonoBehaviour
     /// with the object, then the menus close and the dialog goes away.
     /// </summary>
     public void destoryCurrentObj() {
-        GameObject go = (GameObject)Instantiate(_dialogPrefab, new Vector3(0, 0, 0), Quaternion.identity);
-        go.GetComponent<DialogController>()._yesButton.onClick.AddListener(() =>
+        GameObject dialog = Instantiate(_dialogPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+        dialog.GetComponent<DialogController>()._yesButton.onClick.AddListener(() =>
    {
        FindObjectOfType<UIHelper>().buttonClickSound();
        if (interactingObject.GetComponent<ShipShopPlatform>() != null)
@@ -236,7 +234,7 @@ public class InteractMenuController : MonoBehaviour
        }
        Destroy(interactingObject);
        closeUI();
-       Destroy(go);
+       Destroy(dialog);
    });
 
 
