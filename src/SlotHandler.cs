@@ -58,8 +58,7 @@ public class SlotHandler : MonoBehaviour, IDropHandler
                         invItem._itemStack -= 1;
                         invItem.updateItemStack();
 
-                        GameObject obj = DragHandler.itemBeginDragged;
-                        GameObject inventoryItemGameObject = player.GetComponent<PlayerControllerManager>()._playerInventory.createNewInventoryItem(transform, obj, null);
+                        GameObject inventoryItemGameObject = player.GetComponent<PlayerControllerManager>()._playerInventory.createNewInventoryItem(transform, DragHandler.itemBeginDragged, null);
                         inventoryItemGameObject.GetComponent<InventoryItem>()._itemStack = 1;
 
                         // The copy in the seed slot cannot itself be dragged.
@@ -100,11 +99,9 @@ public class SlotHandler : MonoBehaviour, IDropHandler
                     // Add it to the game
                     Game.current.character.armourName = (DragHandler.itemBeginDragged).name;
 
-                    string[] splitArr = DragHandler.itemBeginDragged.name.Split('&');
-                    DragHandler.itemBeginDragged.name = splitArr[0] + "&armo_slot";
+                    DragHandler.itemBeginDragged.name = DragHandler.itemBeginDragged.name.Split('&')[0] + "&armo_slot";
 
-                    GameObject UI = GameObject.Find("UI");
-                    UI.GetComponent<PlayerStats>().changeArmorTo(getInvItem(DragHandler.itemBeginDragged.name));
+                    GameObject.Find("UI").GetComponent<PlayerStats>().changeArmorTo(getInvItem(DragHandler.itemBeginDragged.name));
 
                     DragHandler.itemBeginDragged.transform.SetParent(transform);
                     ExecuteEvents.ExecuteHierarchy<IHasChanged>(gameObject, null, (x, y) => x.HasChanged(DragHandler.itemBeginDragged));
@@ -124,9 +121,7 @@ public class SlotHandler : MonoBehaviour, IDropHandler
                         int numberToAdd = 0;
                         if (draggedInventoryUIItem._itemStack > UIslotItem._itemMaxStack - UIslotItem._itemStack)
                         {
-                            int tmpInt = UIslotItem._itemMaxStack - UIslotItem._itemStack;
-
-                            numberToAdd = tmpInt;
+                            numberToAdd = UIslotItem._itemMaxStack - UIslotItem._itemStack;
                         }
                         else
                         {
@@ -198,8 +193,7 @@ public class SlotHandler : MonoBehaviour, IDropHandler
 
         if (name.Contains("&"))
         {
-            string[] splitArr = name.Split('&');
-            name = splitArr[0];
+            name = name.Split('&')[0];
         }
 
         return name;
@@ -226,22 +220,21 @@ public class SlotHandler : MonoBehaviour, IDropHandler
     /// </summary>
     InventoryItem getInvItem(string inventoryItem)
     {
-        string fakeInvItem = inventoryItem;
-        if (fakeInvItem.Contains("&"))
+        string baseName = inventoryItem;
+        if (baseName.Contains("&"))
         {
-            string[] splitArr = fakeInvItem.Split('&');
-            fakeInvItem = splitArr[0];
+            baseName = baseName.Split('&')[0];
         }
 
         foreach (KeyValuePair<string, GameObject> entry in GameplayResources.allInventoryGameObjects)
         {
-            if (fakeInvItem.Equals(entry.Key))
+            if (baseName.Equals(entry.Key))
             {
-                InventoryItem gameObj = entry.Value.GetComponent<InventoryItem>();
-                if (gameObj != null)
+                InventoryItem foundItem = entry.Value.GetComponent<InventoryItem>();
+                if (foundItem != null)
                 {
                     Game.current.inventoryItems.Remove(entry.Value.name);
-                    return gameObj;
+                    return foundItem;
                 }
             }
         }
