@@ -78,8 +78,7 @@ public class SaveController : MonoBehaviour {
 								Vector3 objScale = new Vector3(kvp.Value.localScaleX, kvp.Value.localScaleY, kvp.Value.localScaleZ);
 
 								raw = kvp.Value.name.ToLower();
-								string[] parts = raw.Split (char.Parse ("("));
-								string objRawName = parts [0];
+								string objRawName = raw.Split (char.Parse ("("))[0];
 
 								//built
 								spawnBuiltObjects(objRawName, spawnLocation, spawnRotation, objScale, kvp, GameplayResources.buildableObjects);
@@ -116,11 +115,11 @@ public class SaveController : MonoBehaviour {
 							}
 						}
 
-						string s = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+						string sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 						SystemDateTimeScene sdts = null;
 
-						if (Game.current.systemDateTimeScene.ContainsKey(s)) {
-							sdts = Game.current.systemDateTimeScene[s];
+						if (Game.current.systemDateTimeScene.ContainsKey(sceneName)) {
+							sdts = Game.current.systemDateTimeScene[sceneName];
 						}
 						else {
 							sdts = new SystemDateTimeScene();
@@ -180,9 +179,9 @@ public class SaveController : MonoBehaviour {
 
 	private void spawnBuiltObjects(string objRawName, Vector3 spawnLocation, Vector3 spawnRotation, Vector3 objScale,
 										KeyValuePair<string, SaveObjectData> kvp, Dictionary<string,GameObject> from) {		
-		foreach (KeyValuePair<string,GameObject> kvp2 in from) {
-			if (kvp2.Key.ToLower().Equals (objRawName.ToLower ())) {
-				GameObject saved = GameObject.Instantiate (kvp2.Value, spawnLocation, Quaternion.Euler(spawnRotation));
+		foreach (KeyValuePair<string,GameObject> prefabEntry in from) {
+			if (prefabEntry.Key.ToLower().Equals (objRawName.ToLower ())) {
+				GameObject saved = GameObject.Instantiate (prefabEntry.Value, spawnLocation, Quaternion.Euler(spawnRotation));
 				if (objScale.x > 0) {
 					saved.transform.localScale = objScale;
 				}
@@ -204,9 +203,9 @@ public class SaveController : MonoBehaviour {
 
 				if (kvp.Value._itemContainerItems.Count > 0) {
 					foreach (string s in kvp.Value._itemContainerItems) {
-						foreach (KeyValuePair<string,GameObject> kvp3 in GameplayResources.allInventoryGameObjects) {
-							if (kvp3.Key.Equals(s)) {								
-								saved.GetComponent<SaveObjectHelper>()._itemContainerItems.Add(kvp3.Value.name);
+						foreach (KeyValuePair<string,GameObject> inventoryEntry in GameplayResources.allInventoryGameObjects) {
+							if (inventoryEntry.Key.Equals(s)) {								
+								saved.GetComponent<SaveObjectHelper>()._itemContainerItems.Add(inventoryEntry.Value.name);
 								break;
 							}
 						}
