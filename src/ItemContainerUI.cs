@@ -42,10 +42,10 @@ public class ItemContainerUI : BaseStorage, IHasChanged
             {
                 for (int i = 0; i < _saveObjectData.containerSlots; i++)
                 {
-                    GameObject go = Instantiate(_slotUIObject, new Vector3(0, 0, 0), Quaternion.identity);
-                    go.transform.SetParent(_slotsGOItemCont.transform, false);
-                    go.name = "Slot_Container" + i;
-                    go.GetComponent<SlotHandler>()._slotType = "ANY";
+                    GameObject slot = Instantiate(_slotUIObject, new Vector3(0, 0, 0), Quaternion.identity);
+                    slot.transform.SetParent(_slotsGOItemCont.transform, false);
+                    slot.name = "Slot_Container" + i;
+                    slot.GetComponent<SlotHandler>()._slotType = "ANY";
                 }
             }
 
@@ -168,10 +168,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     /// </summary>
     public void removeOneObjectFromInventory(GameObject go)
     {
-        char splitChar = '&';
-        string[] splittet = go.name.Split(splitChar);
-
-        _saveObjectData._itemContainerItems.Remove(splittet[0]);
+        _saveObjectData._itemContainerItems.Remove(go.name.Split('&')[0]);
     }
 
     /// <summary>
@@ -192,9 +189,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
                     {
                         for (int i = 0; i < existingInventoryItem._itemStack; i++)
                         { //Add item as much as there are stacks
-                            char splitChar = '&';
-                            string[] splittet = tf.GetChild(0).name.Split(splitChar);
-                            _saveObjectData._itemContainerItems.Add(splittet[0]);
+                            _saveObjectData._itemContainerItems.Add(tf.GetChild(0).name.Split('&')[0]);
                         }
                     }
                 }
@@ -211,9 +206,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
         if (go.name.ToLower().Contains("player"))
         {
             _player.GetComponent<PlayerControllerManager>()._playerInventory.removeObjectFromInventory(go);
-            char buildSplit = '&';
-            string[] sysotemNameSplit = go.name.Split(buildSplit);
-            go.name = sysotemNameSplit[0] + "&" + _slotsGOItemCont.transform.GetChild(0).name;
+            go.name = go.name.Split('&')[0] + "&" + _slotsGOItemCont.transform.GetChild(0).name;
             addObjectToItemContainer();
             showSellCost();
         }
