@@ -34,11 +34,11 @@ public class GameController : MonoBehaviour {
     // Use this for initialization
     void Start () 
 	{
-		GameObject doThis = GameObject.Find("_DisableGo");
+		GameObject disableGo = GameObject.Find("_DisableGo");
 
-		if (doThis != null)
+		if (disableGo != null)
 		{
-			doThis.GetComponent<DisableSceneObjcts>().disableUIObjects();
+			disableGo.GetComponent<DisableSceneObjcts>().disableUIObjects();
 		}
 
 		string[] names = QualitySettings.names;
@@ -48,8 +48,7 @@ public class GameController : MonoBehaviour {
 		// other levels they keep their scene state.
 		if (names[level].Equals("Fantastic"))
         {
-            var components = _camera.GetComponents<MonoBehaviour>();
-            foreach (var comp in components)
+            foreach (var comp in _camera.GetComponents<MonoBehaviour>())
             {
                 comp.enabled = true;
             }
