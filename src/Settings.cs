@@ -79,8 +79,7 @@ public class Settings : MonoBehaviour
 
         for (int i = 0; i < names.Length; i++)
         {
-            string name = names[i];
-            if (name.Equals(extendedButton.paramOne))
+            if (names[i].Equals(extendedButton.paramOne))
             {
                 QualitySettings.SetQualityLevel(i, true);
             }
@@ -92,8 +91,7 @@ public class Settings : MonoBehaviour
         if (names[qualityLevel].Equals("Fantastic"))
         {
             //enable all effects on the main camera
-            MonoBehaviour[] comps = Camera.main.GetComponents<MonoBehaviour>();
-            foreach (MonoBehaviour mb in comps)
+            foreach (MonoBehaviour mb in Camera.main.GetComponents<MonoBehaviour>())
             {
                 mb.enabled = true;
             }
