@@ -53,13 +53,13 @@ void Start()
                 splatWeights[3] = height / terrainData.size.y * Mathf.Clamp01(normal.z);
 
                 // Sum of all textures weights must add to 1, so calculate normalization factor from sum of weights
-                float z = splatWeights.Sum();
+                float weightSum = splatWeights.Sum();
 
                 // Loop through each terrain texture
                 for(int i = 0; i<terrainData.alphamapLayers; i++){
 
                     // Normalize so that sum of all texture weights = 1
-                    splatWeights[i] /= z;
+                    splatWeights[i] /= weightSum;
 
                     // Assign this point to the splatmap array
                     splatmapData[x, y, i] = splatWeights[i];
