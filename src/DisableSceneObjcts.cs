@@ -8,8 +8,7 @@ public class DisableSceneObjcts : MonoBehaviour {
 	}
 
 	private IEnumerator disableAll () {
-		ObjectToDisable[] allObjs = GameObject.FindObjectsOfType<ObjectToDisable>();
-		foreach (ObjectToDisable s in allObjs) {
+		foreach (ObjectToDisable s in GameObject.FindObjectsOfType<ObjectToDisable>()) {
 			s.gameObject.SetActive(false);
 		}
 		yield return null;

@@ -22,40 +22,35 @@ public class GameplayResources : MonoBehaviour
         // Plants, PickUps and PlayerSkins, or Awake stops partway through.
         allInventoryGameObjects.Clear();
         buildableObjects.Clear();
-        GameObject[] allBuildableObjects = Resources.LoadAll<GameObject>("Buildable");
-        foreach(GameObject gameObj in allBuildableObjects)
+        foreach(GameObject gameObj in Resources.LoadAll<GameObject>("Buildable"))
         {
             buildableObjects.Add(gameObj.name, gameObj);
             allInventoryGameObjects.Add(gameObj.name, gameObj);
         }
 
         plantableObjects.Clear();
-        GameObject[] allPlantableObjects = Resources.LoadAll<GameObject>("Plants");
-        foreach (GameObject gameObj in allPlantableObjects)
+        foreach (GameObject gameObj in Resources.LoadAll<GameObject>("Plants"))
         {
             plantableObjects.Add(gameObj.name, gameObj);
             allInventoryGameObjects.Add(gameObj.name, gameObj);
         }
 
         pickUpObjects.Clear();
-        GameObject[] allPickUpObjects = Resources.LoadAll<GameObject>("PickUps");
-        foreach (GameObject gameObj in allPickUpObjects)
+        foreach (GameObject gameObj in Resources.LoadAll<GameObject>("PickUps"))
         {
             pickUpObjects.Add(gameObj.name, gameObj);
             allInventoryGameObjects.Add(gameObj.name, gameObj);
         }
 
         playerSkins.Clear();
-        GameObject[] allPlayerSkins = Resources.LoadAll<GameObject>("PlayerSkins");
-        foreach (GameObject gameObj in allPlayerSkins)
+        foreach (GameObject gameObj in Resources.LoadAll<GameObject>("PlayerSkins"))
         {
             playerSkins.Add(gameObj.name, gameObj);
             allInventoryGameObjects.Add(gameObj.name, gameObj);
         }
 
         extras.Clear();
-        GameObject[] allExtras = Resources.LoadAll<GameObject>("Extras");
-        foreach (GameObject gameObj in allExtras)
+        foreach (GameObject gameObj in Resources.LoadAll<GameObject>("Extras"))
         {
             // Extras stay out of allInventoryGameObjects, so their names may repeat inventory
             // names.

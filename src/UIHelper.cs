@@ -12,9 +12,7 @@ public class UIHelper : MonoBehaviour
     void Awake()
     {
         // Attaches a sound event to all buttons.
-        Button[] buttons = FindObjectsOfType<Button>();
-
-        foreach (Button btn in buttons)
+        foreach (Button btn in FindObjectsOfType<Button>())
         {
             // Shoot and pick-up buttons are left out so gameplay controls stay silent.
             if (!btn.gameObject.name.Equals("Shoot_Button") && !btn.gameObject.name.Equals("PickUp_Button"))

@@ -5,8 +5,7 @@ public class UnlockManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        UnlockableItem[] unlockable = FindObjectsOfType<UnlockableItem>();
-        foreach (UnlockableItem item in unlockable)
+        foreach (UnlockableItem item in FindObjectsOfType<UnlockableItem>())
         {
             // Applies the same unlock rule as UnlockableItem, using _purchased as it stands when
             // this Start runs.
