@@ -12,8 +12,8 @@ public class MpShopDropHandler : MonoBehaviour, IHasChanged
         {
             _playerInventory.removeObjectFromInventory(go);
             char delimiter = '&';
-            string[] namePop = go.name.Split(delimiter);
-            go.name = namePop[0] + "&MP_SHOP";
+            string[] nameParts = go.name.Split(delimiter);
+            go.name = nameParts[0] + "&MP_SHOP";
         }
     }
 }
