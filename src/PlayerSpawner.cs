@@ -10,11 +10,11 @@ public class PlayerSpawner : MonoBehaviour {
 	
 	// Use this for initialization
 	void Awake () {
-		GameObject tmpObject = GameObject.Find("PlayerSpawnLoc");
+		GameObject spawnLocation = GameObject.Find("PlayerSpawnLoc");
 		// Instantiated at the spawner, then moved; a scene without PlayerSpawnLoc fails here.
-		GameObject tmpPlayer = Instantiate(_player,transform.position,Quaternion.identity);
-		tmpPlayer.name = "PlayerMax";
-		tmpPlayer.transform.position = tmpObject.transform.position;
+		GameObject player = Instantiate(_player,transform.position,Quaternion.identity);
+		player.name = "PlayerMax";
+		player.transform.position = spawnLocation.transform.position;
 	}
     
 }
