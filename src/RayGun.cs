@@ -75,9 +75,9 @@ public class RayGun : MonoBehaviour {
             }
         }
 		this.target = target;
-        Vector3 tmpPos = new Vector3 (shootPos.position.x,shootPos.position.y,shootPos.position.z);
-        GameObject tmpBullet = Instantiate(bullet, tmpPos, shootPos.rotation);
-		tmpBullet.GetComponent<Bolt>().startFlying(target);
+        Vector3 spawnPosition = new Vector3 (shootPos.position.x,shootPos.position.y,shootPos.position.z);
+        GameObject bolt = Instantiate(bullet, spawnPosition, shootPos.rotation);
+		bolt.GetComponent<Bolt>().startFlying(target);
         _audioS.PlayOneShot(_laserShoot,1f);
 	}
 	private void userStartedShooting(){
@@ -120,10 +120,10 @@ public class RayGun : MonoBehaviour {
 	/// </summary>
 	private IEnumerator showRedSlider(){
 		StartCoroutine(steamAndSound());
-		int tmpCount = 0;
-		while(tmpCount <= 3 && _weaponSLider.value < 4){  
+		int flashCount = 0;
+		while(flashCount <= 3 && _weaponSLider.value < 4){  
 			yield return new WaitForSeconds(1f);
-			tmpCount = tmpCount + 1;
+			flashCount = flashCount + 1;
 			_weaponSLider.GetComponentInChildren<Image>().color = Color.red;
 			yield return new WaitForSeconds(1f);
 			_weaponSLider.GetComponentInChildren<Image>().color = Color.black;
