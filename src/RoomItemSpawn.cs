@@ -13,8 +13,8 @@ public class RoomItemSpawn : MonoBehaviour {
         // every index is valid, but _itemsToSpawn needs at least one entry.
         foreach (Transform spawn in _spawnLocations)
         {
-            GameObject go = _itemsToSpawn[Random.Range(0,_itemsToSpawn.Length)];
-            GameObject newSpawn = Instantiate(go, spawn.transform.position, go.transform.rotation);
+            GameObject prefab = _itemsToSpawn[Random.Range(0,_itemsToSpawn.Length)];
+            GameObject newSpawn = Instantiate(prefab, spawn.transform.position, prefab.transform.rotation);
             // true keeps the spawned item's world position when it is parented under the spawn
             // point.
             newSpawn.transform.SetParent(spawn.transform, true);
