@@ -5,13 +5,13 @@ public class SpaceShipRotate : MonoBehaviour {
     public float yAng;
     public float zAng;
     bool rotationDir;
-    GameObject tr;
+    GameObject ship;
     float change;
 
     // Use this for initialization
     void Start()
     {
-        tr = this.gameObject;
+        ship = this.gameObject;
         InvokeRepeating("changeDir", 0, 3);
     }
 
@@ -21,11 +21,11 @@ public class SpaceShipRotate : MonoBehaviour {
         // rotationDir is never set in this class, so this branch always runs.
         if (rotationDir == false)
         {
-            tr.transform.Rotate(xAng * change, yAng * change, zAng * change);
+            ship.transform.Rotate(xAng * change, yAng * change, zAng * change);
         }
         else
         {
-            tr.transform.Rotate(xAng * change, -yAng * change, zAng * change);
+            ship.transform.Rotate(xAng * change, -yAng * change, zAng * change);
         }
     }
 
