@@ -9,8 +9,7 @@ public class AssignSplatMap : MonoBehaviour
 /// </summary>
 void Start()
 {
-    Terrain terrain = GetComponent<Terrain>();
-    TerrainData terrainData = terrain.terrainData;
+    TerrainData terrainData = GetComponent<Terrain>().terrainData;
         // Assumes at least four alphamap layers, because weights 0 to 3 are written by index
         // below; fewer layers throw IndexOutOfRangeException.
         float[,,] splatmapData = new float[terrainData.alphamapWidth, terrainData.alphamapHeight, terrainData.alphamapLayers];
