@@ -16,8 +16,7 @@ public class SelectableWorldObject : MonoBehaviour , IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        GameObject player = GameObject.Find("PlayerMax");
-        player.GetComponent<PlayerControllerManager>().setTargetObject(this.gameObject);
+        GameObject.Find("PlayerMax").GetComponent<PlayerControllerManager>().setTargetObject(this.gameObject);
     }
 
     public void selectObject()
