@@ -360,7 +360,7 @@ public class FirebaseAuth : MonoBehaviour
     #region saveSceneData
     IEnumerator saveData()
     {
-        yield return new WaitForSeconds((float)5);
+        yield return new WaitForSeconds(5);
         Scene scene = SceneManager.GetActiveScene();
         if (!scene.name.Equals("MultiplayerScene") && scene.name.Equals("Home") && _user != null)
         {
@@ -383,7 +383,7 @@ public class FirebaseAuth : MonoBehaviour
                                 Vector3 rot = child.transform.rotation.eulerAngles;
                                 string[] words = child.name.Split(char.Parse("("));
                                 string rawName = words[0];
-                                SceneData sceneData = new SceneData(rawName, (float)Math.Round((double)child.transform.position.x, 2), (float)Math.Round((double)child.transform.position.y, 2), (float)Math.Round((double)child.transform.position.z, 2), rot.x, rot.y, rot.z);
+                                SceneData sceneData = new SceneData(rawName, (float)Math.Round(child.transform.position.x, 2), (float)Math.Round(child.transform.position.y, 2), (float)Math.Round(child.transform.position.z, 2), rot.x, rot.y, rot.z);
                                 Dictionary<string, System.Object> entryValues = sceneData.ToDictionary();
                                 Dictionary<string, System.Object> childUpdates = new Dictionary<string, System.Object>();
                                 childUpdates["/user-scenedata/" + _user.UserId + "/" + rawName + count] = entryValues;

@@ -13,7 +13,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     public GameObject _slotUIObject;
     public GameObject _slotsGOItemCont;
     public GameObject _player;
-    private SaveObjectHelper _saveObjectData;
+    private SaveObjectHelper _saveObjectHelper;
     public GameObject _shipShopSellButton;
     public Text _goldGainText;
     public static int _goldGainAmount;
@@ -37,10 +37,10 @@ public class ItemContainerUI : BaseStorage, IHasChanged
             } else {
                 _shipShopSellButton.SetActive(false);
             }
-            _saveObjectData = InteractMenuController.instance.interactingObject.GetComponent<SaveObjectHelper>();
-            if (_saveObjectData != null && _slotsGOItemCont.transform.childCount <= 0)
+            _saveObjectHelper = InteractMenuController.instance.interactingObject.GetComponent<SaveObjectHelper>();
+            if (_saveObjectHelper != null && _slotsGOItemCont.transform.childCount <= 0)
             {
-                for (int i = 0; i < _saveObjectData.containerSlots; i++)
+                for (int i = 0; i < _saveObjectHelper.containerSlots; i++)
                 {
                     GameObject slot = Instantiate(_slotUIObject, new Vector3(0, 0, 0), Quaternion.identity);
                     slot.transform.SetParent(_slotsGOItemCont.transform, false);
@@ -70,7 +70,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     { //instantiate objects into their slots and check for duplicates. Do not change order of appearing
         cleanupInventoryItems();
 
-        foreach (var itemInContainerItemID in _saveObjectData._itemContainerItems)
+        foreach (var itemInContainerItemID in _saveObjectHelper._itemContainerItems)
         {
             foreach (KeyValuePair<string, GameObject> pair in GameplayResources.allInventoryGameObjects)
             {
@@ -124,9 +124,9 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     /// </summary>
     private void OnDisable()
     {
-        if (_saveObjectData != null
-            && _saveObjectData.GetComponent<ItemContainer>() != null
-            && _saveObjectData.GetComponent<ItemContainer>()._isPouch)
+        if (_saveObjectHelper != null
+            && _saveObjectHelper.GetComponent<ItemContainer>() != null
+            && _saveObjectHelper.GetComponent<ItemContainer>()._isPouch)
         {
             bool destroyPouch = true;
             foreach (Transform tf in _slotsGOItemCont.transform)
@@ -138,7 +138,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
             }
             if (destroyPouch)
             {
-                Destroy(_saveObjectData.gameObject);
+                Destroy(_saveObjectHelper.gameObject);
             }
         }
         addObjectToItemContainer();
@@ -168,7 +168,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     /// </summary>
     public void removeOneObjectFromInventory(GameObject go)
     {
-        _saveObjectData._itemContainerItems.Remove(go.name.Split('&')[0]);
+        _saveObjectHelper._itemContainerItems.Remove(go.name.Split('&')[0]);
     }
 
     /// <summary>
@@ -177,9 +177,9 @@ public class ItemContainerUI : BaseStorage, IHasChanged
     /// </summary>
     public void addObjectToItemContainer()
     {
-        if (_saveObjectData != null)
+        if (_saveObjectHelper != null)
         {
-            _saveObjectData._itemContainerItems.Clear();
+            _saveObjectHelper._itemContainerItems.Clear();
             foreach (Transform tf in _slotsGOItemCont.transform)
             {
                 if (tf.childCount > 0)
@@ -189,7 +189,7 @@ public class ItemContainerUI : BaseStorage, IHasChanged
                     {
                         for (int i = 0; i < existingInventoryItem._itemStack; i++)
                         { //Add item as much as there are stacks
-                            _saveObjectData._itemContainerItems.Add(tf.GetChild(0).name.Split('&')[0]);
+                            _saveObjectHelper._itemContainerItems.Add(tf.GetChild(0).name.Split('&')[0]);
                         }
                     }
                 }

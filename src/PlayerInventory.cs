@@ -76,8 +76,8 @@ public class PlayerInventory : BaseStorage, IHasChanged
                 if (dbResult.Key.Equals(item.Key))
                 {
                     var invItem = dbResult.Value.GetComponent<InventoryItem>();
-                    // Integer division, so this is the number of full stacks, not a remainder: 7
-                    // items with max stack 5 gives 1.
+                    // Integer division gives the number of full stacks: 7 items with max stack 5
+                    // gives 1.
                     var fullStacks = item.Value / invItem._itemMaxStack;
                     // Fewer items than one full stack still take one slot: 3 of max 5 gives 0 + 1
                     // = 1.
