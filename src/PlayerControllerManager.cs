@@ -34,10 +34,10 @@ public class PlayerControllerManager : MonoBehaviour
     {
         // Screen size is read before SetResolution so the camera keeps the device's real aspect
         // ratio rather than the one of the requested resolution.
-        float tmpWidth = Screen.width;
-        float tmpHeight = Screen.height;
+        float screenWidth = Screen.width;
+        float screenHeight = Screen.height;
         Screen.SetResolution(Game.current.resolutionX, Game.current.resoulutionY, true);
-        Camera.main.aspect = tmpWidth / tmpHeight;
+        Camera.main.aspect = screenWidth / screenHeight;
         _roofManager = GameObject.Find("_GeneralScripts").GetComponent<RoofManager>();
         _anim = GetComponentInChildren<Animator>();
         _characterController = GetComponent<CharacterController>();
@@ -97,7 +97,7 @@ public class PlayerControllerManager : MonoBehaviour
                 if (CnControls.SimpleJoystick.isDraging)
                 {
                     Vector3 stickInput = new Vector3(CnControls.CnInputManager.GetAxis("Horizontal"), CnControls.CnInputManager.GetAxis("Vertical"));
-                    Vector3 tmpVectorMove = Vector3.zero;
+                    Vector3 moveDirection = Vector3.zero;
 
                     // Tiny stick deflections are ignored so the character does not turn or play
                     // footsteps on jitter.
@@ -109,10 +109,10 @@ public class PlayerControllerManager : MonoBehaviour
                         // Joystick input is turned into camera-relative direction, flattened onto
                         // the ground plane and normalised so speed does not depend on camera
                         // pitch.
-                        tmpVectorMove = _mainCameraTransform.TransformDirection(stickInput);
-                        tmpVectorMove.y = 0;
-                        tmpVectorMove.Normalize();
-                        _transform.forward = tmpVectorMove;
+                        moveDirection = _mainCameraTransform.TransformDirection(stickInput);
+                        moveDirection.y = 0;
+                        moveDirection.Normalize();
+                        _transform.forward = moveDirection;
                         if (_characterController.isGrounded)
                         {
                             if (stickInput.sqrMagnitude > 0.001f)
@@ -131,8 +131,8 @@ public class PlayerControllerManager : MonoBehaviour
                     }
                     // Gravity is added after normalising, so it applies even when the stick is
                     // idle, keeping the controller grounded.
-                    tmpVectorMove += Physics.gravity;
-                    _characterController.Move(tmpVectorMove * _movementSpeed * Time.deltaTime);
+                    moveDirection += Physics.gravity;
+                    _characterController.Move(moveDirection * _movementSpeed * Time.deltaTime);
                     // While a focusable target is held, the walk animation switches to a strafe
                     // blend and the body keeps facing the target instead of the movement
                     // direction.
@@ -158,9 +158,9 @@ public class PlayerControllerManager : MonoBehaviour
             // below, so it lags by one frame.
             if (_targetableObject != null)
             {
-                Vector3 targetP = new Vector3(_targetTransform.x, _targetTransform.y, _targetTransform.z);
-                Vector3 yourP = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-                float dist = Vector3.Distance(yourP, targetP);
+                Vector3 targetPosition = new Vector3(_targetTransform.x, _targetTransform.y, _targetTransform.z);
+                Vector3 playerPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                float dist = Vector3.Distance(playerPosition, targetPosition);
                 // selectWO is the field set in setTargetObject, not the local in the movement
                 // block above.
                 if(selectWO._shootingPoint != null){
@@ -237,19 +237,19 @@ public class PlayerControllerManager : MonoBehaviour
                         if (item.Key.Equals(foundItem))
                         {
                             InventoryItem tmpInvItem = item.Value.GetComponent<InventoryItem>();
-                            // Stack room check. Example: max stack 10 with 20 held gives factor 2
-                            // and remainder 0, so every stack is full and the pickup is refused;
-                            // with 23 held the remainder is 3 and it goes ahead. A count under one
-                            // full stack gives factor 0 and is allowed.
-                            int tmpFactor = inventoryCountArray[foundItem] / tmpInvItem._itemMaxStack;
-                            if (tmpFactor == 0)
+                            // Stack room check. Example: max stack 10 with 20 held gives 2 full
+                            // stacks and remainder 0, so every stack is full and the pickup is
+                            // refused; with 23 held the remainder is 3 and it goes ahead. A count
+                            // under one full stack gives 0 full stacks and is allowed.
+                            int fullStacks = inventoryCountArray[foundItem] / tmpInvItem._itemMaxStack;
+                            if (fullStacks == 0)
                             {
 
                             }
                             else
                             {
-                                int tmpFactoredNumber = tmpFactor * tmpInvItem._itemMaxStack;
-                                int remainder = inventoryCountArray[foundItem] - tmpFactoredNumber;
+                                int itemsInFullStacks = fullStacks * tmpInvItem._itemMaxStack;
+                                int remainder = inventoryCountArray[foundItem] - itemsInFullStacks;
                                 if (remainder == 0)
                                 {
                                     NotificationController.Instance.showNotification(TranslationManager.instance.getSingleLocalizedValueForKey("inventory.full.label"));
@@ -290,12 +290,12 @@ public class PlayerControllerManager : MonoBehaviour
                     StartCoroutine(canMove());
                     if (_pickupObject != null)
                     {
-                        string tmpName = _pickupObject.name;
+                        string pickupName = _pickupObject.name;
                         // Instantiated objects carry a "(Clone)" suffix, which is stripped so the
                         // name can be matched against inventory keys.
                         if (_pickupObject.name.Contains("(Clone)"))
                         {
-                            tmpName = _pickupObject.name.Replace("(Clone)", string.Empty);
+                            pickupName = _pickupObject.name.Replace("(Clone)", string.Empty);
                         }
                         if (_pickupObject.GetComponent<Plant>() != null)
                         {
@@ -324,7 +324,7 @@ public class PlayerControllerManager : MonoBehaviour
                         {
                             // Matching is by substring on the name, so the first key the name
                             // contains wins and dictionary order matters.
-                            if (tmpName.Contains(item.Key))
+                            if (pickupName.Contains(item.Key))
                             {
 
                                 // The object is hidden after 0.5 s rather than at once, giving the
@@ -440,9 +440,9 @@ public class PlayerControllerManager : MonoBehaviour
                 }else{
                     // Without a shooting point, the height is kept from the previous target.
                     _targetTransform = new Vector3(_targetableObject.transform.position.x, _targetTransform.y, _targetableObject.transform.position.z);
-                }                Vector3 targetP = new Vector3(_targetTransform.x, _targetTransform.y, _targetTransform.z);
-                Vector3 yourP = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-                float dist = Vector3.Distance(yourP, targetP);
+                }                Vector3 targetPosition = new Vector3(_targetTransform.x, _targetTransform.y, _targetTransform.z);
+                Vector3 playerPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                float dist = Vector3.Distance(playerPosition, targetPosition);
                 if (dist <= 7)
                 {
                     _transform.LookAt(_targetTransform);

@@ -224,14 +224,14 @@ public class PlayerInventory : BaseStorage, IHasChanged
     /// </summary>
     int calcualteDiff(int from, int with)
     {
-        int calced = with;
-        var newTot = from + with;
-        if (newTot > 100)
+        int amountToAdd = with;
+        var newTotal = from + with;
+        if (newTotal > 100)
         {
-            calced = 100 - from;
+            amountToAdd = 100 - from;
         }
 
-        return calced;
+        return amountToAdd;
     }
 
     public void sellItemsShip()
